@@ -1,0 +1,51 @@
+using UnityEngine;
+using OBDEZA;
+
+public class Lv3_1_Ctrl : BaseLvCtrl
+{
+    private Animation m_Anim;
+
+    // Use this for initialization
+    void Start()
+    {
+        base.Start();
+
+        m_Anim = animation;
+
+        Reset();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+    }
+
+    void OnGUI()
+    {
+        _DrawCursor();
+        _DrawFader();
+    }
+
+    public override void Reset()
+    {
+        base.Reset();
+
+        RenderSettings.ambientLight = Color.black;
+        GameObject[] gos = GameObject.FindGameObjectsWithTag( "LevelTrigger" );
+        foreach( var go in gos )
+        {
+            go.SendMessage( "Reset", SendMessageOptions.DontRequireReceiver );
+        }
+
+        GameObject[] resetLights = GameObject.FindGameObjectsWithTag( "ResetLight" );
+        foreach( var go in resetLights )
+        {
+            go.SetActive( false );
+        }
+    }
+
+    public override void OnDeath()
+    {
+        base.OnDeath();
+    }
+} // class Lv3_1_Ctrl
