@@ -4,6 +4,7 @@ using System.Text;
 using UnityEngine;
 using Mono.CSharp;
 using LuaInterface;
+using OBDEZA;
 
 // 命令行控制台
 public class CmdConsole : Singleton<CmdConsole> 

@@ -55,6 +55,7 @@ namespace OBDEZA {
 		}
 
 		void OnGUI() {
+			DbgWatcher.OnGUI( Singleton<ConfigData>.Instance.DbgSkin );
 		}
 
 		void Update() {

@@ -5,6 +5,7 @@ using UnityEngine;
 using System.IO;
 using LitJson;
 using System.Linq;
+using OBDEZA;
 
 /// <summary>
 /// a helper class for time & frame management.
@@ -302,10 +303,12 @@ namespace OBDEZA
 	{
 		public static void WriteAllText(string pathName, string content)
 		{
+			File.WriteAllText(pathName, content);
 		}
 
 		public static void WriteAllBytes(string pathName, byte[] bytes)
 		{
+			File.WriteAllBytes(pathName, bytes);
 		}
 	}
 

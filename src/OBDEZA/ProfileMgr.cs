@@ -169,13 +169,14 @@ namespace OBDEZA {
 		public void Clear () {
 			m_bValid = false;
 			m_name = null;
-			m_HighScore = 0;
+			m_HighScoreLo = m_HighScoreHi = 0;
+			m_HighScore = -1;
 			m_CurrentLevel = "Lv1";
 		}
 
 		public long GetHighScore() {
 			if ( m_HighScore < 0 ) {
-				m_HighScore = ((long)m_HighScoreHi << 32) + m_HighScoreLo;
+				m_HighScore = ((long)m_HighScoreHi << 32) + (uint)m_HighScoreLo;
 			}
 			return m_HighScore;
 		}

@@ -1,0 +1,7 @@
+namespace Constants {
+
+public enum InputCategory {
+	PC,
+	Mobile,
+}
+}

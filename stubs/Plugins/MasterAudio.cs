@@ -1,0 +1,87 @@
+// Stand-in for the audio middleware's MasterAudio and MasterAudioGroup: a plain sound device that prints each
+// play and stop as one line through Host.Print and keeps the group settings and playlist values it is given.
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+
+public class MasterAudioGroup
+{
+	public string name;
+	public float minimumTimeBetween = 0f;	// a play sooner than this after the last one is dropped
+	public float groupMasterVolume = 1f;
+	internal float m_LastPlayTime = float.NegativeInfinity;
+}
+
+public static class MasterAudio
+{
+	static readonly Dictionary<string, MasterAudioGroup> s_Groups = new Dictionary<string, MasterAudioGroup>();
+
+	public static float PlaylistMasterVolume = 1f;
+	public static string PlaylistName = string.Empty;
+	public static float PlaylistFadeTarget = 1f;
+	public static float PlaylistFadeDuration = 0f;
+
+	public static MasterAudioGroup GrabGroup(string name)
+	{
+		MasterAudioGroup g;
+		if (!s_Groups.TryGetValue(name, out g))
+		{
+			g = new MasterAudioGroup { name = name };
+			s_Groups[name] = g;
+		}
+		return g;
+	}
+
+	public static void PlaySound3DAtVector3AndForget(string name, Vector3 pos)
+	{
+		_Play(name, "at " + pos);
+	}
+
+	public static void PlaySound3DAtTransformAndForget(string name, Transform tr)
+	{
+		_Play(name, "at " + tr.name + " " + tr.position);
+	}
+
+	public static void PlaySound3DFollowTransformAndForget(string name, Transform tr, float volumePercentage = 1f, float? pitch = null, float delaySoundTime = 0f)
+	{
+		_Play(name, "follows " + tr.name + (delaySoundTime > 0f ? " delay " + delaySoundTime.ToString(CultureInfo.InvariantCulture) : ""));
+	}
+
+	public static void StopAllOfSound(string name)
+	{
+		Host.Print("sound stop " + name);
+	}
+
+	public static void StopSoundGroupOfTransform(Transform tr, string name)
+	{
+		Host.Print("sound stop " + name + " on " + tr.name);
+	}
+
+	public static void ChangePlaylistByName(string name)
+	{
+		PlaylistName = name;
+		Host.Print("playlist " + name);
+	}
+
+	public static void TriggerNextPlaylistClip()
+	{
+		Host.Print("playlist next " + PlaylistName);
+	}
+
+	public static void FadePlaylistToVolume(float targetVolume, float fadeTime)
+	{
+		PlaylistFadeTarget = targetVolume;
+		PlaylistFadeDuration = fadeTime;
+		Host.Print(string.Format(CultureInfo.InvariantCulture, "playlist fade {0} over {1}", targetVolume, fadeTime));
+	}
+
+	static void _Play(string name, string where)
+	{
+		MasterAudioGroup g = GrabGroup(name);
+		float now = Time.time;
+		// a clock that went back (a new scene host) lets the sound play
+		if (now >= g.m_LastPlayTime && now - g.m_LastPlayTime < g.minimumTimeBetween) return;
+		g.m_LastPlayTime = now;
+		Host.Print("sound " + name + " " + where);
+	}
+}
