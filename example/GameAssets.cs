@@ -17,6 +17,7 @@ public static class GameAssets
 		gs.AddComponent<CmdConsole>();
 		gs.AddComponent<LastFixedUpdate>();
 		Host.RegisterResource( "GlobalScript", gs );
+		Host.ExecutionOrder[typeof( LastFixedUpdate )] = 100;	// clears the player's contacts after every other FixedUpdate
 
 		Host.RegisterResource( "PCInput", ScriptableObject.CreateInstance<InputBufferSO>() );
 		Host.RegisterResource( "Cursor", new Texture2D( 64, 64 ) { name = "Cursor" } );
@@ -53,7 +54,7 @@ public static class GameAssets
 		GameObject feet = _Child( "Feet", player, new Vector3( 0, -1, 0 ) );
 		feet.layer = player.layer;
 		BoxCollider feetBox = feet.AddComponent<BoxCollider>();
-		feetBox.size = new Vector3( 0.5f, 0.2f, 0.5f );
+		feetBox.size = new Vector3( 0.5f, 0.1f, 0.5f );
 		feetBox.isTrigger = true;
 
 		GameObject cam = _Child( "Camera", player, new Vector3( 0, 0.6f, 0 ) );

@@ -19,6 +19,7 @@ public class ReqGunCoreShootBullet : EvtArg
     public ReqGunCoreShootBullet() { }
     public static ReqGunCoreShootBullet Acquire() {
         var r = s_pool.Spawn();
+        r.m_AllowGunCoreShoot = true;
         return r;
     }
 

@@ -46,7 +46,7 @@ public class RotateCore : BaseGCore
 		}
 		else if(Input.GetKey(KeyCode.S) && dist < m_MaxDist) // backwards
 		{
-			float nextDist = Mathf.Max(m_MinDist, dist + playerSpd * Time.fixedDeltaTime);
+			float nextDist = Mathf.Min(m_MaxDist, dist + playerSpd * Time.fixedDeltaTime);
 			playerRb.position = selfPos + distDir * nextDist;
 		}
 

@@ -37,7 +37,7 @@ namespace OBDEZA
             else
             {
                 m_Tr.Translate(m_Velocity * Time.deltaTime, Space.World);
-                m_CurDist += dist;
+                m_CurDist += dist - BULLET_LENGTH;
                 if (m_CurDist > m_MaxDist)
                 {
                     m_BulletPool.Despawn(gameObject);

@@ -10,7 +10,7 @@ namespace OBDEZA
 			/// <summary>
 			/// 注意: 当持有属性值超过TimeLimit时, 会回到初始的NoInput.
 			/// 但是m_Time在回到NoInput之后并不归零.
-			/// 新的序列Seq的第一个KeyDown应该手动将m_Time归零.
+			/// 新的序列Seq的第一个KeyDown将m_Time归零.
 			/// </summary>
 			NoInput,
 			KeyDown1,
@@ -47,7 +47,7 @@ namespace OBDEZA
 			case State.NoInput:
 				if( m_IB.GetRawState( m_vrButton, m_IsCustomButton ) )
 				{
-					m_Time += TimeMgr.RealScaledDeltaTime;
+					m_Time = 0f;
 					m_State = State.KeyDown1;
 				}
 				break;
@@ -119,7 +119,7 @@ namespace OBDEZA
 			/// <summary>
 			/// 注意: 当持有属性值超过TimeLimit时, 会回到初始的NoInput.
 			/// 但是m_Time在回到NoInput之后并不归零.
-			/// 新的序列Seq的第一个KeyDown应该手动将m_Time归零.
+			/// 新的序列Seq的第一个KeyDown将m_Time归零.
 			/// </summary>
 			NoInput,
 			KeyDown1,
@@ -157,7 +157,7 @@ namespace OBDEZA
 			case State.NoInput:
 				if( m_IB.GetRawState( m_vrButton, m_IsCustomButton ) )
 				{
-					m_Time += TimeMgr.RealScaledDeltaTime;
+					m_Time = 0f;
 					m_State = State.KeyDown1;
 				}
 				break;

@@ -43,7 +43,7 @@ namespace OBDEZA
 			}
 			else if(Input.GetKey(KeyCode.S) && dist < m_MaxDist) // backwards
 			{
-				float nextDist = Mathf.Max(m_MinDist, dist + playerSpd * Time.fixedDeltaTime);
+				float nextDist = Mathf.Min(m_MaxDist, dist + playerSpd * Time.fixedDeltaTime);
 				playerRb.position = selfPos + distDir * nextDist;
 			}
 

@@ -92,6 +92,7 @@ namespace OBDEZA
                 yield return 0;
             }
 
+            m_XformData.Apply(tr);
             m_CurTime = 0.0f;
             m_CurJob = null;
         }

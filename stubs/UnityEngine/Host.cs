@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -31,6 +32,9 @@ namespace UnityEngine
 		public static readonly List<string> Screen = new List<string>();
 		// every line printed through Print (logs, sounds)
 		public static readonly List<string> Output = new List<string>();
+		// the project's script execution order: a listed type's event functions run after (positive) or before
+		// (negative) those of unlisted ones, which keep creation order
+		public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
 
 		public static void Print(string line)
 		{
@@ -206,7 +210,8 @@ namespace UnityEngine
 
 		static void _Pass(string message)
 		{
-			foreach (Component c in s_Comps.ToArray()) {
+			int o;
+			foreach (Component c in s_Comps.OrderBy(k => ExecutionOrder.TryGetValue(k.GetType(), out o) ? o : 0).ToArray()) {
 				MonoBehaviour mb = c as MonoBehaviour;
 				if (mb != null && _Runs(mb))
 					CallIf(mb, message);
@@ -320,7 +325,7 @@ namespace UnityEngine
 				c.m_Destroyed = true;
 				s_Comps.Remove(c);
 			}
-			if (comp != null)
+			if ((object)comp != null)	// comp is already marked destroyed here, so not the engine's ==
 				comp.m_GameObject.m_Comps.Remove(comp);
 			else {
 				Transform p = go.m_Transform.m_Parent;
