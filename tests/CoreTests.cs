@@ -68,14 +68,12 @@ public class CoreTests
 		return ( Player.PlayerRb.position - core.transform.position ).magnitude;
 	}
 
-	static PrefabPool BulletPool()
+	static void BulletPool()
 	{
 		GameObject bullet = new GameObject( "Bullet" );
 		bullet.AddComponent<Bullet>();
 		Host.RegisterResource( "Bullet", bullet );
-		PrefabPool pool = new GameObject( "Bullets" ).AddComponent<PrefabPool>();
-		pool.m_Prefab = bullet;
-		return pool;
+		new GameObject( "Bullets" ).AddComponent<PrefabPool>().m_Prefab = bullet;
 	}
 
 	static GunCore Gun()
