@@ -51,7 +51,7 @@ public static class GameAssets
 		player.AddComponent<Animator>();
 		player.AddComponent<PlayerCollide>();
 
-		GameObject feet = _Child( "Feet", player, new Vector3( 0, -1, 0 ) );
+		GameObject feet = _Child( "Feet", player, new Vector3( 0, -0.95f, 0 ) );
 		feet.layer = player.layer;
 		BoxCollider feetBox = feet.AddComponent<BoxCollider>();
 		feetBox.size = new Vector3( 0.5f, 0.1f, 0.5f );
