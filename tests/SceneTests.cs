@@ -233,7 +233,7 @@ public class SceneTests
 		GameObject keep = _Obj( "Keep", Vector3.zero, typeof( KeepLocRot ) );
 		keep.transform.parent = device.transform;
 		keep.GetComponent<KeepLocRot>().m_LocRot = new Vector3( 0, 0, 30 );
-		Transform cam = Camera.main.transform;
+		Transform cam = NonBehaviourSingleton<PlayerCtrl>.Instance.CamTr;
 		GameObject arm = _Obj( "Arm", Vector3.zero );
 		arm.AddComponent<ArmUI>().m_CamTr = cam;
 		Host.Step();

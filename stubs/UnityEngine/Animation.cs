@@ -14,7 +14,6 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		[NonSerialized] internal string m_Playing;
 		[NonSerialized] internal List<string> m_Queue = new List<string>();
 
@@ -26,7 +25,6 @@ namespace UnityEngine
 			m_Queue.Clear();
 			return true;
 		}
-		public void CrossFade(string animation) { Play(animation); }
 		public void PlayQueued(string animation)
 		{
 			if (m_Playing == null)

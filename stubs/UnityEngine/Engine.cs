@@ -91,7 +91,6 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-		public static string inputString { get { return s_String; } }
 
 		static int _Pair(KeyCode plus, KeyCode plus2, KeyCode minus, KeyCode minus2)
 		{
@@ -189,7 +188,6 @@ namespace UnityEngine
 			return v != null && v[0] == 's' ? v.Substring(1) : defaultValue;
 		}
 		public static bool HasKey(string key) { return _Values().ContainsKey(key); }
-		public static void DeleteKey(string key) { if (_Values().Remove(key)) Save(); }
 		public static void Save()
 		{
 			List<string> lines = new List<string>();

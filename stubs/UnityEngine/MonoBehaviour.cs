@@ -116,6 +116,5 @@ namespace UnityEngine
 					c.m_Done = true;
 		}
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -61,7 +61,6 @@ namespace UnityEngine
 		public void SetVertexCount(int count) { Array.Resize(ref m_Positions, count); }
 		public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
 		public Vector3 GetPosition(int index) { return m_Positions[index]; }
-		public int positionCount { get { return m_Positions.Length; } }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
@@ -74,28 +73,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f;
-
-		// the first enabled camera tagged MainCamera
-		public static Camera main
-		{
-			get
-			{
-				foreach (GameObject go in GameObject.FindGameObjectsWithTag("MainCamera")) {
-					Camera c = go.GetComponent<Camera>();
-					if (c != null && c.enabled)
-						return c;
-				}
-				return null;
-			}
-		}
-		public Ray ViewportPointToRay(Vector3 p)
-		{
-			float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad), aspect = (float)Screen.width / Screen.height;
-			Vector3 d = new Vector3((p.x * 2f - 1f) * t * aspect, (p.y * 2f - 1f) * t, 1f);
-			return new Ray(transform.position, transform.TransformDirection(d));
-		}
-		public Ray ScreenPointToRay(Vector3 p) { return ViewportPointToRay(new Vector3(p.x / Screen.width, p.y / Screen.height, p.z)); }
 	}
 
 	public class AudioClip : Object { }
