@@ -17,6 +17,7 @@ public static class Program
 	{
 		Application.persistentDataPath = Environment.CurrentDirectory;
 		GameAssets.Register();
+		Host.SceneBuilder += name => Host.Print( "level " + name + " loaded" );
 		Host.LoadScene( args.Length > 0 ? args[0] : "Lv1" );
 
 		string line;
