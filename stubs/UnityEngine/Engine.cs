@@ -52,7 +52,7 @@ namespace UnityEngine
 	{
 		internal static HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Now = new HashSet<KeyCode>(), s_Prev = new HashSet<KeyCode>();
 		internal static Dictionary<string, float> s_Axes = new Dictionary<string, float>();
-		internal static string s_Typed = "", s_String = "";
+		internal static string s_Typed = "";
 
 		internal static void _Reset()
 		{
@@ -60,15 +60,14 @@ namespace UnityEngine
 			s_Now.Clear();
 			s_Prev.Clear();
 			s_Axes.Clear();
-			s_Typed = s_String = "";
+			s_Typed = "";
 		}
 		internal static void _NewFrame()
 		{
 			s_Prev = s_Now;
 			s_Now = new HashSet<KeyCode>(s_Held);
-			s_String = s_Typed;
+			GUI.s_Typed = s_Typed;
 			s_Typed = "";
-			GUI.s_Typed = s_String;
 		}
 		// the frame's key event for OnGUI: a key that went down (a non-modifier first), else a repaint
 		internal static Event _MakeEvent()
