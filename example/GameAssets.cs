@@ -65,7 +65,9 @@ public static class GameAssets
 		_Child( "ArmUI", cam, new Vector3( 0.3f, -0.3f, 0.5f ) ).tag = Constants.Tags.ArmUI;
 
 		GameObject laser = _Child( "Laser", cam, new Vector3( 0.3f, -0.3f, 0.5f ) );
-		laser.AddComponent<LineRenderer>().sharedMaterial = new Material();
+		LineRenderer line = laser.AddComponent<LineRenderer>();
+		line.sharedMaterial = new Material();
+		line.enabled = false;		// off until a shot
 
 		GameObject chkpt = new GameObject( "Checkpoint0" );
 		chkpt.tag = Constants.Tags.Checkpoint;

@@ -305,7 +305,11 @@ public class SceneTests
 		Host.Step( 60 );
 		Assert.Equal( Color.green, cube.renderer.material.color );			// Toggle: keeps the up colour
 		Assert.Equal( 1, btn.Value );
-		Assert.Equal( 2, _Count( "sound Trigger" ) );
+		_Press( KeyCode.Mouse0 );
+		Host.Step( 60 );
+		Assert.Equal( Color.white, cube.renderer.material.color );			// toggled back down
+		Assert.Equal( 0, btn.Value );
+		Assert.Equal( 3, _Count( "sound Trigger" ) );
 	}
 
 	[Fact]

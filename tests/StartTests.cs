@@ -129,6 +129,7 @@ public class StartTests
 		BaseGCore shotCore = null;
 		GlobalEventSet.Instance.SubscribeEvent( "EvtAfterShootLink", e => { shots++; shotCore = ( (EvtAfterShootLink)e ).core; return SubscribeSlot.RES.DONE; } );
 		LineRenderer laser = Pc.PlayerTr.GetComponentInChildren<LineRenderer>();
+		Assert.False( laser.enabled );			// off until a shot
 
 		GameObject wall = Box( "Wall", new Vector3( 0, 1.6f, 5 ) );
 		Host.Step();

@@ -105,6 +105,7 @@ namespace OBDEZA
                 else
                 {
                     _ToggleBtnValue();
+                    if (m_BtnValue == 0) _ToNormalState();
                 }
             }
         }
@@ -116,7 +117,7 @@ namespace OBDEZA
 
         void OnMouseDown()
         {
-            if (m_State == State.Normal)
+            if (m_State == State.Normal || (m_State == State.MouseUp && m_BtnMode == Mode.Toggle))
             {
                 m_State = State.MouseDown;
                 TweenColor.Begin(this.gameObject, m_ColorChangeTime, m_MouseDownColor);
