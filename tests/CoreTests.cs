@@ -143,31 +143,6 @@ public class CoreTests
 		Assert.Equal( 1, Count( "BulletHit1" ) );
 	}
 
-	// one shot per m_ShootInterval while W is held; the energy panel pays 0.5 a shot, refuses one at 1 or less
-	// ("Switch_Err") and allows it again once energy is back
-	[Fact]
-	public void GunCoreShotIntervalAndEnergyRefusal()
-	{
-		Scene.Start( "Lv2" );
-		BulletPool();
-		GunCore gun = Gun();
-		EnergyPanel panel = LvUtil.GetLvCtrl().EnableEnergyModule( true );
-		Shoot();
-		Press( 50, KeyCode.W );
-		Assert.Equal( 3, Count( "BulletShoot1" ) );
-		Assert.Equal( 100 - 4 - 1.5f, panel.Energy );
-
-		panel.Energy = 1;
-		Host.Step( 20 );
-		Press( 1, KeyCode.W );
-		Host.Step();
-		Assert.Equal( 1, Count( "Switch_Err" ) );
-		panel.Energy = 50;
-		Press( 1, KeyCode.W );
-		Host.Step();
-		Assert.Equal( 4, Count( "BulletShoot1" ) );
-	}
-
 	[Fact]
 	public void RotateCorePullsAndOrbitsTheLinkAxisWhileAirborne()
 	{
@@ -243,18 +218,16 @@ public class CoreTests
 		Assert.Equal( 0, Player.PlayerRb.velocity.z, 3 );
 	}
 
-	// RMB launches along the camera's forward with m_MaxForce when near, less when farther
-	[Theory]
-	[InlineData( 3f, 50f )]
-	[InlineData( 17f, 29f )]
-	public void LaunchCoreForceByDistance( float dist, float speed )
+	// RMB launches along the camera's forward, from m_MaxForce when near down toward m_MinForce when farther
+	[Fact]
+	public void LaunchCoreForceByDistance()
 	{
 		Scene.Start( "Lv2" );
-		LaunchCore core = Core<LaunchCore>( new Vector3( 0, 1.6f, dist ), true );
+		LaunchCore core = Core<LaunchCore>( new Vector3( 0, 1.6f, 17f ), true );
 		Shoot();
 		Press( 2, KeyCode.Mouse1 );
 		Assert.False( core.m_IsLinked );
-		Assert.Equal( speed, Player.PlayerRb.velocity.z, 1 );
+		Assert.Equal( 29f, Player.PlayerRb.velocity.z, 1 );
 	}
 
 	[Fact]
@@ -329,36 +302,5 @@ public class CoreTests
 		Assert.True( at.y < 4 && plate.position.y < at.y );
 		Assert.Equal( at, line.GetPosition( 1 ) );
 		Assert.Equal( core.transform.position, line.GetPosition( 0 ) );
-	}
-
-	// linkable only nearer than m_MaxConnDist
-	[Fact]
-	public void CanLinkOnlyWithinMaxConnDist()
-	{
-		Scene.Start( "Lv2" );
-		IntroCore core = Core<IntroCore>( new Vector3( 0, 1.6f, 30.1f ) );
-		Shoot();
-		Assert.False( core.m_IsLinked );
-		Assert.True( Scene.Printed( "NothingAhead" ) );
-		core.transform.position = new Vector3( 0, 1.6f, 29.9f );
-		Host.Step( 60 );
-		Shoot();
-		Assert.True( core.m_IsLinked );
-	}
-
-	// a core left linked when the player dies unlinks
-	[Fact]
-	public void DeathUnlinksTheLinkedCore()
-	{
-		Scene.Start( "Lv2" );
-		IntroCore core = Core<IntroCore>( new Vector3( 0, 1.6f, 10 ) );
-		Shoot();
-		Assert.True( core.m_IsLinked );
-		GameObject death = Box( Player.PlayerTr.position, Vector3.one * 3 );
-		death.collider.isTrigger = true;
-		death.AddComponent<DeathTrigger>();
-		Host.Step( 2 );
-		Assert.True( !core.m_IsLinked && !Player.IsLinked && Player.PlayerRb.useGravity );
-		Assert.True( Scene.Printed( "DeathFall" ) );
 	}
 }

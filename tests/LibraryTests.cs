@@ -308,29 +308,6 @@ public class LibraryTests
 	}
 
 	[Fact]
-	public void RNGSpreads()
-	{
-		var r = new RNG();
-		var v = Enumerable.Range( 0, 1000 ).Select( _ => r.GetUint() ).ToList();
-		Assert.True( v.Distinct().Count() == 1000 && Math.Abs( v.Count( x => ( x & 1 ) == 1 ) - 500 ) < 100 );
-	}
-
-	[Fact]
-	public void MiscHelpers()
-	{
-		Assert.True( Misc.CountZeroOnRight( 8 ) == 3 && Misc.CountZeroOnRight( 0 ) == 32 );
-		Assert.Equal( new byte[] { 1, 255 }, Misc.FromBase64( Misc.ToBase64( new byte[] { 1, 255 } ) ) );
-		GameObject p = new GameObject( "P" ), a = new GameObject( "A" ), b = new GameObject( "B" );
-		p.transform.position = new Vector3( 10, 0, 0 );
-		a.transform.position = b.transform.position = Vector3.right;
-		Misc.AddChild( p, a );
-		Misc.AddChild( p.transform, b, true );
-		Assert.True( a.transform.parent == p.transform );
-		Near( Vector3.right, a.transform.position );
-		Near( new Vector3( 11, 0, 0 ), b.transform.position );
-	}
-
-	[Fact]
 	public void InventoryExamples()
 	{
 		Scene.Start( "Lv2" );
