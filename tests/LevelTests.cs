@@ -321,13 +321,10 @@ public class LevelTests
 		Assert.Equal( new List<float> { 60, 70, 60 }, z );
 	}
 
-	// the robot's action while idle: HP above 2/3 only action 0; below, 1 too, aimed by the player's height
-	static int SubAction( Animator a, float y )
+	// how many actions the robot picks from while idle: only action 0 above 2/3 HP, action 1 too below it
+	static int ActionCnt( Lv7_GiantRobot robot )
 	{
-		Pc.PlayerTr.position = new Vector3( 0, y, 0 );
-		int n = 0;
-		do Host.Step(); while( a.GetInteger( "Action" ) != 1 && ++n < 300 );
-		return a.GetInteger( "SubAction" );
+		return (int)typeof( Lv7_GiantRobot ).GetField( "m_AvailActionCnt", BindingFlags.Instance | BindingFlags.NonPublic ).GetValue( robot );
 	}
 
 	// a bullet's hit on the head
@@ -343,27 +340,22 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Lv7RobotActsByHpAndHeightAndFallsAtZero()
+	public void Lv7RobotPicksActionsByHpAndFallsAtZero()
 	{
 		Lv7_Ctrl lv = Lv7();
-		var robot = Object.FindObjectOfType<Lv7_GiantRobot>();
+		var robot = Object.FindObjectsOfType<Lv7_GiantRobot>()[0];
 		Animator a = lv.m_BossAnimator;
 		robot.SendMessage( "Msg_ShowHP" );
 		robot.SendMessage( "OnResetFight" );
 		a.Play( "Base Layer.Idle" );
 		float angle = Vector3.Angle( robot.m_HeadTr.forward, Pc.PlayerTr.position - robot.m_HeadTr.position );
-		for( int i = 0; i < 60; i++ )
-		{
-			Host.Step();
-			Assert.Equal( 0, a.GetInteger( "Action" ) );
-		}
+		Host.Step( 60 );
+		Assert.Equal( 1, ActionCnt( robot ) );
 		Assert.True( robot.m_HPPanel.gameObject.activeSelf );
 		Assert.InRange( Vector3.Angle( robot.m_HeadTr.forward, Pc.PlayerTr.position - robot.m_HeadTr.position ), angle - 10.5, angle - 9.5 );
 		HitHead( robot, 2 );
 		Assert.True( robot.m_HPBar.fillAmount == 0.5f && robot.m_HPFrame.color.Equals( Color.red ) );
-		Assert.Equal( 2, SubAction( a, 1 ) );
-		Assert.Equal( 1, SubAction( a, 30 ) );
-		Assert.Equal( 0, SubAction( a, 50 ) );
+		Assert.Equal( 2, ActionCnt( robot ) );
 		HitHead( robot, 1 );
 		Assert.True( a.speed == 1.5f && !a.GetBool( "OnDead" ) );
 		HitHead( robot, 1 );

@@ -20,8 +20,6 @@ public static class MasterAudio
 
 	public static float PlaylistMasterVolume = 1f;
 	public static string PlaylistName = string.Empty;
-	public static float PlaylistFadeTarget = 1f;
-	public static float PlaylistFadeDuration = 0f;
 
 	public static MasterAudioGroup GrabGroup(string name)
 	{
@@ -76,8 +74,6 @@ public static class MasterAudio
 
 	public static void FadePlaylistToVolume(float targetVolume, float fadeTime)
 	{
-		PlaylistFadeTarget = targetVolume;
-		PlaylistFadeDuration = fadeTime;
 		Host.Print(string.Format(CultureInfo.InvariantCulture, "playlist fade {0} over {1}", targetVolume, fadeTime));
 	}
 

@@ -114,12 +114,6 @@ namespace UnityEngine
 		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
 		public void SetInteger(int id, int value) { m_Params[id] = value; }
 		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
-		public int GetInteger(int id) { return _Get<int>(id); }
-		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-		public void SetFloat(int id, float value) { m_Params[id] = value; }
-		public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
-		public float GetFloat(int id) { return _Get<float>(id); }
-		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
 
 		public void Play(int stateNameHash, int layer = -1) { m_States[Math.Max(layer, 0)] = new AnimatorStateInfo { m_Hash = stateNameHash }; }
 		public void Play(string stateName, int layer = -1)

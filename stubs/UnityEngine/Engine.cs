@@ -21,7 +21,6 @@ namespace UnityEngine
 		internal static string s_LevelName = "";
 		static string s_DataPath = Path.Combine(Path.GetTempPath(), "gamehost-data");
 
-		public static bool isPlaying { get { return true; } }
 		public static string loadedLevelName { get { return s_LevelName; } }
 		// a setting of the stand-in (tests point it at their own folder)
 		public static string persistentDataPath { get { return s_DataPath; } set { s_DataPath = value; } }
@@ -169,17 +168,11 @@ namespace UnityEngine
 		static string _Get(string key) { string v; return _Values().TryGetValue(key, out v) ? v : null; }
 
 		public static void SetInt(string key, int value) { _Set(key, "i" + value.ToString(CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string key, float value) { _Set(key, "f" + value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { _Set(key, "s" + value); }
 		public static int GetInt(string key, int defaultValue = 0)
 		{
 			string v = _Get(key);
 			return v != null && v[0] == 'i' ? int.Parse(v.Substring(1), CultureInfo.InvariantCulture) : defaultValue;
-		}
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			string v = _Get(key);
-			return v != null && v[0] == 'f' ? float.Parse(v.Substring(1), CultureInfo.InvariantCulture) : defaultValue;
 		}
 		public static string GetString(string key, string defaultValue = "")
 		{

@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -15,7 +14,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_Owner;
 		internal IEnumerator m_Root;
-		internal string m_Method;
 		internal Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		internal bool m_Done;
 		internal int m_Kind;	// 0 next frame, 1 seconds, 2 end of frame, 4 another coroutine
@@ -93,21 +91,7 @@ namespace UnityEngine
 			}
 			return c;
 		}
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo m = Host.FindMethod(GetType(), methodName, value != null);
-			if (m == null) {
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			Coroutine c = StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null));
-			c.m_Method = methodName;
-			return c;
-		}
 		public void StopCoroutine(IEnumerator routine) { _Stop(c => c.m_Root == routine); }
-		public void StopCoroutine(Coroutine routine) { _Stop(c => c == routine); }
-		public void StopCoroutine(string methodName) { _Stop(c => c.m_Method == methodName); }
 		public void StopAllCoroutines() { _Stop(c => true); }
 		void _Stop(Predicate<Coroutine> which)
 		{

@@ -54,7 +54,6 @@ namespace UnityEngine
 					r.Add((T)(Object)c);
 			return r.ToArray();
 		}
-		public static T FindObjectOfType<T>() where T : Object { T[] a = FindObjectsOfType<T>(); return a.Length > 0 ? a[0] : null; }
 	}
 
 	public sealed class GameObject : Object
@@ -105,9 +104,8 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent rq in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in new[] { rq.m_Type0, rq.m_Type1, rq.m_Type2 })
-					if (t != null && !t.IsAbstract && GetComponent(t) == null)
-						AddComponent(t);
+				if (!rq.m_Type0.IsAbstract && GetComponent(rq.m_Type0) == null)
+					AddComponent(rq.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			Clone.FillSerialized(c, 0);
 			_Attach(c);
@@ -127,12 +125,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() { T[] a = _InChildren<T>(false, true); return a.Length > 0 ? a[0] : default(T); }
 		public T[] GetComponentsInChildren<T>() { return _InChildren<T>(false, false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _InChildren<T>(includeInactive, false); }
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				if (t.m_GameObject.activeInHierarchy) { T r = t.m_GameObject.GetComponent<T>(); if (r != null) return r; }
-			return default(T);
-		}
 		internal T[] _InChildren<T>(bool inactive, bool first)
 		{
 			List<T> r = new List<T>();
@@ -210,7 +202,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
 
 		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
