@@ -112,13 +112,13 @@ public class CmdConsole : Singleton<CmdConsole>
 		m_editstr = GUI.TextArea(new Rect(10, 10, 400, 100), m_editstr);
 
 		Event current = Event.current;
-		if(current.isKey && current.control && current.keyCode == KeyCode.Return && GUI.GetNameOfFocusedControl() == "script")
+		if(current.type == EventType.KeyDown && current.control && current.keyCode == KeyCode.Return && GUI.GetNameOfFocusedControl() == "script")
 		{
 			_ExecuteScript();
 			// Returning skips the buttons and result box for this event.
 			return;
 		}
-		else if(current.isKey && current.alt)
+		else if(current.type == EventType.KeyDown && current.alt)
 		{
 			if(current.keyCode == KeyCode.UpArrow || current.keyCode == KeyCode.DownArrow)
 			{
@@ -211,7 +211,7 @@ public class CmdConsole : Singleton<CmdConsole>
 				{
 					StringBuilder sb = new StringBuilder();	
 					foreach(object obj in ret)
-						sb.Append(obj.ToString());
+						sb.Append(obj ?? "nil");
 					m_result = sb.ToString();
 				}
 				else
@@ -240,6 +240,7 @@ public class CmdConsole : Singleton<CmdConsole>
 					errorInfo += "Error in error handling.\n\n";
 				}
 				
+				errorInfo += e.Message + "\n";
 				// The traceback comes from a separate chunk run after the failure and is left in
 				// the global err.
 				m_L.DoString("err = debug.traceback()");

@@ -206,7 +206,10 @@ public class ServiceTests
 		Press( KeyCode.BackQuote );
 		Host.Type( "Print('hi')" );
 		Host.Step();
-		Press( KeyCode.LeftControl, KeyCode.Return );
+		Host.Hold( KeyCode.LeftControl, KeyCode.Return );
+		Host.Step();
+		Host.Release( KeyCode.Return );		// Return goes up while Control is held: no second run
+		Press( KeyCode.LeftControl );
 		Assert.True( Scene.Printed( "[Log] hi" ) );
 		Assert.Contains( "textarea 1: Nothing", Host.Screen );
 

@@ -68,7 +68,8 @@ namespace UnityEngine
 			GUI.s_Typed = s_Typed;
 			s_Typed = "";
 		}
-		// the frame's key event for OnGUI: a key that went down (a non-modifier first), else a repaint
+		// the frame's key event for OnGUI: a key that went down (a non-modifier first), else one that went up, else a
+		// repaint
 		internal static Event _MakeEvent()
 		{
 			Event e = new Event();
@@ -77,6 +78,12 @@ namespace UnityEngine
 					e.type = EventType.KeyDown;
 					e.keyCode = k;
 				}
+			if (e.type == EventType.Repaint)
+				foreach (KeyCode k in s_Prev)
+					if (k < KeyCode.Mouse0 && !s_Now.Contains(k)) {
+						e.type = EventType.KeyUp;
+						e.keyCode = k;
+					}
 			e.shift = GetKey(KeyCode.LeftShift) || GetKey(KeyCode.RightShift);
 			e.control = GetKey(KeyCode.LeftControl) || GetKey(KeyCode.RightControl);
 			e.alt = GetKey(KeyCode.LeftAlt) || GetKey(KeyCode.RightAlt);

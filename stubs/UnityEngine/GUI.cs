@@ -15,7 +15,6 @@ namespace UnityEngine
 		public EventType type = EventType.Repaint;
 		public KeyCode keyCode;
 		public bool shift, control, alt;
-		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
 	}
 
 	public class GUISkin : ScriptableObject { }
