@@ -23,17 +23,24 @@ public class ApplyForce : MonoBehaviour
 		m_RB = rigidbody;
 	}
 
+	// a key's down/up shows in one frame, which may have no fixed step or several: kept until a fixed step takes it
+	void Update()
+	{
+		m_KeyDown |= Input.GetKeyDown( m_KC );
+		m_KeyUp |= Input.GetKeyUp( m_KC );
+	}
+
 	void FixedUpdate()
 	{
 		bool applyForce = false;
 		switch( m_InputDetect )
 		{
 		case InputDetect.KeyDown:
-			if( Input.GetKeyDown( m_KC ) )
+			if( m_KeyDown )
 				applyForce = true;
 			break;
 		case InputDetect.KeyUp:
-			if( Input.GetKeyUp( m_KC ) )
+			if( m_KeyUp )
 				applyForce = true;
 			break;
 		case InputDetect.Key:
@@ -41,6 +48,7 @@ public class ApplyForce : MonoBehaviour
 				applyForce = true;
 			break;
 		}
+		m_KeyDown = m_KeyUp = false;
 
 		if( applyForce )
 		{
@@ -59,6 +67,7 @@ public class ApplyForce : MonoBehaviour
 	public InputDetect m_InputDetect = InputDetect.KeyDown;
 
 	Rigidbody m_RB;
+	bool m_KeyDown, m_KeyUp;
 	
 	#endregion
 }

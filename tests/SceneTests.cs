@@ -92,6 +92,9 @@ public class SceneTests
 		Assert.InRange( doorAt.y, 0.5f, 1.5f );
 		Assert.Equal( doorAt, door.transform.position );
 		Assert.True( ss.m_Value );
+		ss.Tick();			// true again: the stopped door moves on
+		Host.Step( 10 );
+		Assert.True( door.transform.position.y > doorAt.y );
 		Assert.False( Scene.Printed( "[Warning]" ) || Scene.Printed( "[Error]" ) );
 	}
 
@@ -246,7 +249,6 @@ public class SceneTests
 		_Near( new Vector3( 30.5f, 5, 0.5f ), free.transform.position );
 		_Near( new Vector3( 40.5f, 5, 0.5f ), body.transform.position );
 		Assert.Equal( 15f, pushers[0].rigidbody.velocity.z, 3 );			// once on down
-		Assert.Equal( 15f, pushers[1].rigidbody.velocity.z, 3 );			// once on up
 		Assert.Equal( 450f, pushers[2].rigidbody.velocity.z, 3 );			// each held step
 		Assert.True( spin.rigidbody.angularVelocity.x > 0 );
 		Assert.Equal( 96f, device.transform.eulerAngles.y, 1 );			// 32 frames at 180 per second
@@ -254,6 +256,15 @@ public class SceneTests
 		_Near( new Vector3( 0, 0, 30 ), keep.transform.localEulerAngles );
 		Assert.NotEqual( Quaternion.identity, cam.rotation );
 		Assert.Equal( cam.rotation, arm.transform.rotation );
+		Host.Step();
+		Assert.Equal( 15f, pushers[1].rigidbody.velocity.z, 3 );			// once on up, in the next fixed step
+
+		Host.FrameTime = 1f / 30f;		// two fixed steps in the frame of the press: pushed once
+		_Press( KeyCode.KeypadMultiply );
+		Assert.Equal( 30f, pushers[0].rigidbody.velocity.z, 3 );
+		Host.FrameTime = 1f / 120f;		// no fixed step in the frame of the press: pushed in the next
+		_Press( KeyCode.KeypadMultiply );
+		Assert.Equal( 45f, pushers[0].rigidbody.velocity.z, 3 );
 	}
 
 	[Fact]

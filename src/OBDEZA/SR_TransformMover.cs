@@ -41,6 +41,8 @@ namespace OBDEZA
                 if (m_CurJob != null)
                 {
                     StopCoroutine(m_CurJob);
+                    m_CurTime = 0.0f;
+                    m_CurJob = null;
                 }
             }
         }
