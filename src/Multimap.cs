@@ -187,7 +187,7 @@ public class Multimap<K, V>
         {
             foreach (var e in lst)
             {
-                if (e.Equals(val)) return true;
+                if (object.Equals(e, val)) return true;
             }
         }
 

@@ -93,7 +93,7 @@ public class SkipList<T> : IRecyclable
                 var prev = m_Prevs[i];
                 // Begin cleared every note, so the walk stops at the first level that was never
                 // linked.
-                if (prev == null) return; // no previous rec 
+                if (prev == null) break; // no previous rec 
                 prev.nextArr[i] = newNode.nextArr[i];
                 newNode.nextArr[i] = null;
             }
@@ -101,7 +101,8 @@ public class SkipList<T> : IRecyclable
             newNode.Release(m_owner.m_TReleaseFunc);
         }
 
-        public void Begin() {
+        public void Begin(SkipList<T> owner) {
+            m_owner = owner; // the reverter is shared by every list of T
             for (int i = 0; i < m_Prevs.Length; ++i) {
                 m_Prevs[i] = null;
             }
@@ -211,7 +212,7 @@ public class SkipList<T> : IRecyclable
         _Node newNode = _Node.Acquire(payload);
         _Node tail = m_Head;
 
-        ms_Reverter.Begin();
+        ms_Reverter.Begin(this);
 
         // A duplicate may turn up after the higher levels are already linked; the Reverter unlinks
         // those levels. Count and version then stay unchanged.
@@ -249,7 +250,7 @@ public class SkipList<T> : IRecyclable
         _Node newNode = _Node.Acquire(payload);
         _Node tail = m_Head;
 
-        ms_Reverter.Begin();
+        ms_Reverter.Begin(this);
 
         for (int i = curMaxLv; i >= 0; --i) {
             for ( ; tail.nextArr[i] != null; tail = tail.nextArr[i]) {
@@ -258,8 +259,9 @@ public class SkipList<T> : IRecyclable
                 // The equal element keeps its place and takes the new payload. Count does not
                 // change.
                 if (comRet == 0) {
-                    ms_Reverter.RevertAll(newNode);
+                    newNode.payload = n.payload; // the old payload is released with the new node
                     n.payload = payload;
+                    ms_Reverter.RevertAll(newNode);
                     return; // the existing element takes the new payload
                 }
 

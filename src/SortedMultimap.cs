@@ -215,7 +215,7 @@ public class SortedMultimap<K, V>
             var it2 = lst.GetEnumerator();
             while (it2.MoveNext())
             {
-                if (it2.Current.Equals(val)) return true;
+                if (object.Equals(it2.Current, val)) return true;
             }
         }
 

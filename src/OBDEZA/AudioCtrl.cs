@@ -12,6 +12,7 @@ namespace OBDEZA {
 		public const float VolumeTransitTime = 0.5f;		// unit sec
 
 		MasterAudioGroup	m_FootStepGroup;
+		IEnumerator	m_VolJob;
 
 		public override void Init ()
 		{
@@ -68,7 +69,9 @@ namespace OBDEZA {
 			SetPlaylistVolumeSpd( vol, (Mathf.Abs(vol-curVol)/transitTime) );
 		}
 		public void SetPlaylistVolumeSpd( float vol, float spd ) {	// spd = # / sec
-			StartCoroutine( _Job_ChangeVol( vol, spd ) );
+			if ( m_VolJob != null ) StopCoroutine( m_VolJob );	// the newest target wins
+			m_VolJob = _Job_ChangeVol( vol, spd );
+			StartCoroutine( m_VolJob );
 		}
 
 		public void ChagePlaylist( string listName ) {

@@ -49,7 +49,8 @@ namespace OBDEZA
                 if( armUiGo != null )
                 {
                     var tr0 = armUiGo.transform.Find( "EnergyPanel" );
-                    Destroy( tr0.gameObject );
+                    if( tr0 != null )
+                        Destroy( tr0.gameObject );
                 }
                 m_EnergyModule = null;
                 return null;

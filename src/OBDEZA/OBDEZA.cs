@@ -409,7 +409,7 @@ namespace OBDEZA
 		{
 			// Named from local time to the second. Two dumps in the same second get the same name,
 			// and the second dump overwrites the first.
-			string filename = System.DateTime.Now.ToString("yyyyMMdd_hhmmss") + ".dump";
+			string filename = System.DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".dump";
 			Dump<T>(obj, filename);
 		}
 		/// <summary>
