@@ -4,7 +4,7 @@ using OBDEZA;
 using UnityEngine;
 using Xunit;
 
-// J13-J16: hit switches, energy, death and respawn, the level helpers (levels without an own controller: NormalLvCtrl)
+// hit switches, energy, death and respawn, the level helpers (levels without an own controller: NormalLvCtrl)
 public class FlowTests
 {
 	static PlayerCtrl Player { get { return NonBehaviourSingleton<PlayerCtrl>.Instance; } }
@@ -77,7 +77,7 @@ public class FlowTests
 	}
 
 	[Fact]
-	public void J13_BulletHitFlipsHitSwitchAndResetRestoresIt()
+	public void BulletHitFlipsHitSwitchAndResetRestoresIt()
 	{
 		Scene.Start( "Lv6" );
 		HitSwitch hs = Switch( new Vector3( 10, 1.6f, 0 ), true, 2 );
@@ -115,7 +115,7 @@ public class FlowTests
 	}
 
 	[Fact]
-	public void J14_EnergyPanelPaysForShotsAndTakesPickups()
+	public void EnergyPanelPaysForShotsAndTakesPickups()
 	{
 		Scene.Start( "Lv6" );
 		Host.Step();
@@ -181,7 +181,7 @@ public class FlowTests
 	}
 
 	[Fact]
-	public void J15_DeathTriggerResetsTheLevelAndRespawnsThePlayer()
+	public void DeathTriggerResetsTheLevelAndRespawnsThePlayer()
 	{
 		Scene.Start( "Lv6" );
 		GameObject door = Obj( "Door", new Vector3( 5, 1, 5 ) );
@@ -247,7 +247,7 @@ public class FlowTests
 	}
 
 	[Fact]
-	public void J16_LevelHelpersFadeTransportAndSetThePlayer()
+	public void LevelHelpersFadeTransportAndSetThePlayer()
 	{
 		Scene.Start( "Lv6" );
 		Host.Step();

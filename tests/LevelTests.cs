@@ -4,7 +4,7 @@ using OBDEZA;
 using UnityEngine;
 using Xunit;
 
-// the level controllers Lv1..Lv7 (J17-J19) and rules of the boss level
+// the level controllers Lv1..Lv7 and rules of the boss level
 public class LevelTests
 {
 	static PlayerCtrl Pc { get { return NonBehaviourSingleton<PlayerCtrl>.Instance; } }

@@ -3,7 +3,7 @@ using OBDEZA;
 using UnityEngine;
 using Xunit;
 
-// J23-J26: profiles, audio, input, the console
+// profiles, audio, input, the console
 public class ServiceTests
 {
 	static int Count( string text ) { return Host.Output.FindAll( l => l.Contains( text ) ).Count; }

@@ -4,7 +4,7 @@ using OBDEZA;
 using UnityEngine;
 using Xunit;
 
-// J1-J4: start and frame loop, level change, moving, shooting the link; and the rules they rest on
+// start and frame loop, level change, moving, shooting the link; and the rules they rest on
 public class StartTests
 {
 	static PlayerCtrl Pc { get { return NonBehaviourSingleton<PlayerCtrl>.Instance; } }
@@ -48,7 +48,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J2_LevelTriggerFadesOutRaisesBloomThenLoadsAndSavesTheLevel()
+	public void LevelTriggerFadesOutRaisesBloomThenLoadsAndSavesTheLevel()
 	{
 		Scene.Start( "Lv2" );
 		Host.Step( 200 );	// the level's fade-in is over
@@ -72,7 +72,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J3_PlayerWalksTurnsTiltsJumpsAndSoundsAFall()
+	public void PlayerWalksTurnsTiltsJumpsAndSoundsAFall()
 	{
 		Scene.Start( "Lv2" );
 		Host.Step( 60 );
@@ -121,7 +121,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J4_ShotLinksALinkableCoreAndOnlyMarksOtherTargets()
+	public void ShotLinksALinkableCoreAndOnlyMarksOtherTargets()
 	{
 		Scene.Start( "Lv2" );
 		Host.Step( 2 );
