@@ -10,9 +10,9 @@ public class ConfigData : Singleton<ConfigData>
 	{
 		base.Init();
 
-		m_PlayerLayerMask = LayerMask.GetMask( "Player" );
-		m_CannotShootLinkLayerMask = LayerMask.GetMask( "Player", "LevelTrigger" );
-		m_ReactToHitLayerMask = LayerMask.GetMask( "Enemy", "Hittable" );
+		m_PlayerLayerMask = LayerMask.GetMask( Constants.Layer.Player );
+		m_CannotShootLinkLayerMask = LayerMask.GetMask( Constants.Layer.Player, Constants.Layer.LevelTrigger );
+		m_ReactToHitLayerMask = LayerMask.GetMask( Constants.Layer.Enemy, Constants.Layer.Hittable );
 
 		foreach( var name in m_HandDetailStateNames )
 			m_HandDetailStates.Add( Animator.StringToHash( name ) );

@@ -9,7 +9,7 @@ public class ReqGunCoreShootBullet : EvtArg
     /// so the value depends on initialization order.
     /// </summary>
     public static readonly int sm_guid = EvtArg.sg_guid += 1;
-    static ObjectPool<ReqGunCoreShootBullet> s_pool = new ObjectPool<ReqGunCoreShootBullet>("ReqGunCoreShootBullet");
+    static ObjectPool<ReqGunCoreShootBullet> s_pool = new ObjectPool<ReqGunCoreShootBullet>(SNAME);
 
     public bool m_AllowGunCoreShoot = true;
 
@@ -39,7 +39,7 @@ public class EvtAfterShootLink : EvtArg
 {
     public const string SNAME = "EvtAfterShootLink";
     public static readonly int sm_guid = EvtArg.sg_guid += 1;
-    static ObjectPool<EvtAfterShootLink> s_pool = new ObjectPool<EvtAfterShootLink>("EvtAfterShootLink");
+    static ObjectPool<EvtAfterShootLink> s_pool = new ObjectPool<EvtAfterShootLink>(SNAME);
     public OBDEZA.BaseGCore core;
 
     public override string Name { get { return SNAME; } }

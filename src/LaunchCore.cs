@@ -27,13 +27,13 @@ public class LaunchCore : BaseGCore
 		if(!m_IsLinked)
 			return;
 		
-		if(InputCtrl.GetBool("Unlink"))
+		if(InputCtrl.GetBool(InputCtrl.ACT_UNLINK))
 		{
 			m_DoLaunch = true;
 			ReqUnlink();
 			return;
 		}
-		else if(InputCtrl.GetBool("LinkEffect2"))
+		else if(InputCtrl.GetBool(InputCtrl.ACT_LINKEFFECT2))
 		{
 			m_DoLaunch = false;
 			ReqUnlink();

@@ -9,7 +9,7 @@ public class LevelTrigger : MonoBehaviour {
   }
   private void OnTriggerEnter(Collider c) {
     // ignore non-player collider
-    if (c.isTrigger || !c.CompareTag("Player")) {
+    if (c.isTrigger || !c.CompareTag(Constants.Tags.Player)) {
       return;
     }
     collider.enabled = false;

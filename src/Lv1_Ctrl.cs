@@ -49,7 +49,7 @@ public class Lv1_Ctrl : BaseLvCtrl
         base.Reset();
 
         RenderSettings.ambientLight = Color.black;
-        GameObject[] gos = GameObject.FindGameObjectsWithTag( "LevelTrigger" );
+        GameObject[] gos = GameObject.FindGameObjectsWithTag( Constants.Tags.LevelTrigger );
         foreach( var go in gos )
         {
             go.SendMessage( "Reset", SendMessageOptions.DontRequireReceiver );
@@ -76,7 +76,7 @@ public class Lv1_Ctrl : BaseLvCtrl
 
     public void OnTouchGDevice()
     {
-        Singleton<AudioCtrl>.Instance.PlayOneShot( "Pickup" );
+        Singleton<AudioCtrl>.Instance.PlayOneShot( Constants.Audios.Pickup );
 
         m_Anim.Play( "EquipGDevice" );
     }
@@ -89,7 +89,7 @@ public class Lv1_Ctrl : BaseLvCtrl
     public void JumpToCurrentLevel()
     {
         var data = NonBehaviourSingleton<ProfileMgr>.Instance.CurrentData;
-        if( data.CurrentLevel == "Lv1" )
+        if( data.CurrentLevel == Constants.Level.StartLevel )
         {
             return; // do nothing for Lv1
         }
@@ -113,7 +113,7 @@ public class Lv1_Ctrl : BaseLvCtrl
 
     public void ChangeDeviceColor()
     {
-        GameObject device = GameObject.FindGameObjectWithTag( "Device" );
+        GameObject device = GameObject.FindGameObjectWithTag( Constants.Tags.Device );
         TweenColor.Begin( device, 6.0f, Color.white );
     }
 

@@ -5,7 +5,7 @@ public class Lv1_TouchGDevice : MonoBehaviour
 {
     void OnCollisionEnter( Collision c )
     {
-        if( c.gameObject.tag == "Player" )
+        if( c.gameObject.tag == Constants.Tags.Player )
         {
             Lv1_Ctrl lvCtrl = (Lv1_Ctrl) LvUtil.GetLvCtrl();
             lvCtrl.OnTouchGDevice();

@@ -31,7 +31,7 @@ public class Lv2_Ctrl : BaseLvCtrl
         base.Reset();
 
         RenderSettings.ambientLight = Color.black;
-        GameObject[] gos = GameObject.FindGameObjectsWithTag( "LevelTrigger" );
+        GameObject[] gos = GameObject.FindGameObjectsWithTag( Constants.Tags.LevelTrigger );
         foreach( var go in gos )
         {
             go.SendMessage( "Reset", SendMessageOptions.DontRequireReceiver );

@@ -31,13 +31,13 @@ public class Lv3_1_Ctrl : BaseLvCtrl
         base.Reset();
 
         RenderSettings.ambientLight = Color.black;
-        GameObject[] gos = GameObject.FindGameObjectsWithTag( "LevelTrigger" );
+        GameObject[] gos = GameObject.FindGameObjectsWithTag( Constants.Tags.LevelTrigger );
         foreach( var go in gos )
         {
             go.SendMessage( "Reset", SendMessageOptions.DontRequireReceiver );
         }
 
-        GameObject[] resetLights = GameObject.FindGameObjectsWithTag( "ResetLight" );
+        GameObject[] resetLights = GameObject.FindGameObjectsWithTag( Constants.Tags.ResetLight );
         foreach( var go in resetLights )
         {
             go.SetActive( false );

@@ -20,11 +20,11 @@ public class Lv5_0_Ctrl : OBDEZA.BaseLvCtrl {
   public override void Reset() {
     base.Reset();
     RenderSettings.ambientLight = Color.black;
-    GameObject[] tg = GameObject.FindGameObjectsWithTag("LevelTrigger");
+    GameObject[] tg = GameObject.FindGameObjectsWithTag(Constants.Tags.LevelTrigger);
     foreach (GameObject go in tg) {
       go.collider.enabled = true;
     }
-    GameObject[] lights = GameObject.FindGameObjectsWithTag("ResetLight");
+    GameObject[] lights = GameObject.FindGameObjectsWithTag(Constants.Tags.ResetLight);
     foreach (GameObject go in lights) {
       go.SetActive(false);
     }

@@ -68,12 +68,12 @@ public class SwingCore : BaseGCore
 			if(Input.GetKeyDown(KeyCode.W)) // towards
 			{
 				playerRb.AddForce(playerRb.velocity.normalized * m_ForceMul, ForceMode.Impulse);
-				Singleton<AudioCtrl>.Instance.PlayOneShot("Swing_F");
+				Singleton<AudioCtrl>.Instance.PlayOneShot(Constants.Audios.Swing_F);
 			}
 			else if(Input.GetKeyDown(KeyCode.S)) // backwards
 			{
 				playerRb.AddForce( (- playerRb.velocity.normalized) * m_ForceMul, ForceMode.Impulse);
-				Singleton<AudioCtrl>.Instance.PlayOneShot("Swing_B");
+				Singleton<AudioCtrl>.Instance.PlayOneShot(Constants.Audios.Swing_B);
 			}
 		}
 		else // isGrounded

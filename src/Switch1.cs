@@ -53,12 +53,12 @@ public class Switch1 : MonoBehaviour
     #region internal helper
     void _PlayOKSound()
     {
-        AudioCtrl.Instance.PlayOneShot("Switch_OK", m_SelfTr.position);
+        AudioCtrl.Instance.PlayOneShot(Constants.Audios.Switch_OK, m_SelfTr.position);
     }
 
     void _PlayErrSound()
     {
-        AudioCtrl.Instance.PlayOneShot("Switch_Err", m_SelfTr.position);
+        AudioCtrl.Instance.PlayOneShot(Constants.Audios.Switch_Err, m_SelfTr.position);
     }
     #endregion
 }

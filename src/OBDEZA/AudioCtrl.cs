@@ -94,7 +94,7 @@ namespace OBDEZA {
 		}
 
 		void _GetFootstepGroup() {
-			m_FootStepGroup = MasterAudio.GrabGroup( "Footsteps1" );
+			m_FootStepGroup = MasterAudio.GrabGroup( Constants.Audios.Footstep1 );
 			Dbg.Assert( m_FootStepGroup != null, "AudioCtrl._GetFootstepGroup: unexpected footstep group" );
 		}
 	}

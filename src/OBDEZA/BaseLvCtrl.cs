@@ -34,18 +34,18 @@ namespace OBDEZA
         {
             if( bEnable )
             {
-                var res = NonBehaviourSingleton<ResMgr>.Instance.GetRes( "EnergyPanel" );
+                var res = NonBehaviourSingleton<ResMgr>.Instance.GetRes( Constants.Res.EnergyPanel );
                 var prefab0 = res.Get<GameObject>();
                 var go = (GameObject) Instantiate( prefab0 );
                 go.name = "EnergyPanel";
-                var armUiGo = GameObject.FindGameObjectWithTag( "ArmUI" );
+                var armUiGo = GameObject.FindGameObjectWithTag( Constants.Tags.ArmUI );
                 Misc.AddChild( armUiGo, go, inheritTransform: true );
                 m_EnergyModule = go.GetComponent<EnergyPanel>();
                 return m_EnergyModule;
             }
             else
             {
-                var armUiGo = GameObject.FindGameObjectWithTag( "ArmUI" );
+                var armUiGo = GameObject.FindGameObjectWithTag( Constants.Tags.ArmUI );
                 if( armUiGo != null )
                 {
                     var tr0 = armUiGo.transform.Find( "EnergyPanel" );
@@ -64,52 +64,52 @@ namespace OBDEZA
 
         public void PlayAscensionSound()
         {
-            Singleton<AudioCtrl>.Instance.PlayOneShotFollow( "Ascension", NonBehaviourSingleton<PlayerCtrl>.Instance.PlayerTr );
+            Singleton<AudioCtrl>.Instance.PlayOneShotFollow( Constants.Audios.Ascension, NonBehaviourSingleton<PlayerCtrl>.Instance.PlayerTr );
         }
 
         public void PlayDoorSlideSound()
         {
-            Singleton<AudioCtrl>.Instance.PlayOneShot( "DoorSlide" );
+            Singleton<AudioCtrl>.Instance.PlayOneShot( Constants.Audios.DoorSlide );
         }
 
         public void PlayTriggerSound()
         {
-            Singleton<AudioCtrl>.Instance.PlayOneShot( "Trigger" );
+            Singleton<AudioCtrl>.Instance.PlayOneShot( Constants.Audios.Trigger );
         }
 
         public void PlayLightUpSound()
         {
-            Singleton<AudioCtrl>.Instance.PlayOneShot( "LightUp" );
+            Singleton<AudioCtrl>.Instance.PlayOneShot( Constants.Audios.LightUp );
         }
 
         public void PlayDeathSound()
         {
-            Singleton<AudioCtrl>.Instance.PlayOneShotFollow( "DeathFall", NonBehaviourSingleton<PlayerCtrl>.Instance.PlayerTr );
+            Singleton<AudioCtrl>.Instance.PlayOneShotFollow( Constants.Audios.Death, NonBehaviourSingleton<PlayerCtrl>.Instance.PlayerTr );
         }
 
         public void PlayMechanicalTwistSound()
         {
-            Singleton<AudioCtrl>.Instance.PlayOneShot( "MechanicalTwist" );
+            Singleton<AudioCtrl>.Instance.PlayOneShot( Constants.Audios.MechanicalTwist );
         }
 
         public void PlayMecHintSound()
         {
-            Singleton<AudioCtrl>.Instance.PlayOneShot( "Mec_Hint" );
+            Singleton<AudioCtrl>.Instance.PlayOneShot( Constants.Audios.Mec_Hint );
         }
 
         public void PlayMecConfirmSound()
         {
-            Singleton<AudioCtrl>.Instance.PlayOneShot( "Mec_Confirm" );
+            Singleton<AudioCtrl>.Instance.PlayOneShot( Constants.Audios.Mec_Confirm );
         }
 
         public void PlayMecBangSound()
         {
-            Singleton<AudioCtrl>.Instance.PlayOneShot( "Mec_Bang" );
+            Singleton<AudioCtrl>.Instance.PlayOneShot( Constants.Audios.Mec_Bang );
         }
         
         public void PlayFootstepSound()
         {
-            Singleton<AudioCtrl>.Instance.PlayOneShot( "Footsteps1" );
+            Singleton<AudioCtrl>.Instance.PlayOneShot( Constants.Audios.Footstep1 );
         }
 
         public void PlaySound( string name )
@@ -162,7 +162,7 @@ namespace OBDEZA
             NonBehaviourSingleton<PlayerCtrl>.Instance.IsDead = true;
 
             // notify all shootables to reset
-            GameObject[] gos0 = GameObject.FindGameObjectsWithTag( "Shootable" );
+            GameObject[] gos0 = GameObject.FindGameObjectsWithTag( Constants.Tags.Shootable );
             foreach( var go0 in gos0 )
             {
                 BaseGCore core = go0.GetComponent<BaseGCore>();
@@ -189,7 +189,7 @@ namespace OBDEZA
 
         public void SetPlaylistVolume( float vol )
         {
-            Singleton<AudioCtrl>.Instance.SetPlaylistVolume( vol, 0.5f );
+            Singleton<AudioCtrl>.Instance.SetPlaylistVolume( vol, AudioCtrl.VolumeTransitTime );
         }
 
         public void SetPlaylistVolume( float vol, float transitTime )
@@ -360,7 +360,7 @@ namespace OBDEZA
             var oldIntensity = bloom.intensity;
             PlayDeathSound();
             NonBehaviourSingleton<PlayerCtrl>.Instance.AllowShoot = false;
-            var len = 210; // 3.5s
+            var len = Constants.Setting.DEATH_WAIT_FF; // 3.5s
             for( var i = 0; i < len; i++ )
             {
                 var curIntensity = Mathf.Lerp( oldIntensity, 2.5f, (float) i / len );
@@ -384,7 +384,7 @@ namespace OBDEZA
 
         protected Transform _GetCheckpoint( int id )
         {
-            GameObject[] gos = GameObject.FindGameObjectsWithTag( "Checkpoint" );
+            GameObject[] gos = GameObject.FindGameObjectsWithTag( Constants.Tags.Checkpoint );
             for( int i = 0; i < gos.Length; i++ )
             {
                 GameObject go = gos[i];
@@ -415,7 +415,7 @@ namespace OBDEZA
                 tex = NonBehaviourSingleton<GameUICtrl>.Instance.CursorTex;
             }
             var go = LvUtil.GetRayTarget();
-            bool btargetShootable = go != null && go.CompareTag( "Shootable" );
+            bool btargetShootable = go != null && go.CompareTag( Constants.Tags.Shootable );
             // change cursor color according to target
             var cursorColor = Color.white;
             if( btargetShootable )

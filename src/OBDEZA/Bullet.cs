@@ -69,7 +69,7 @@ namespace OBDEZA
             RaycastMask = raycastMask;
 
             // invoked when fire
-            AudioCtrl.Instance.PlayOneShot("BulletShoot1", srcTr );
+            AudioCtrl.Instance.PlayOneShot(Constants.Audios.BulletShoot1, srcTr );
         }
         #endregion
 
@@ -117,7 +117,7 @@ namespace OBDEZA
 
             DMGCtrl.Instance.OnHit(data);
 
-            AudioCtrl.Instance.PlayOneShot("BulletHit1", pt );
+            AudioCtrl.Instance.PlayOneShot(Constants.Audios.BulletHit1, pt );
 
             m_BulletPool.Despawn(gameObject);
         }

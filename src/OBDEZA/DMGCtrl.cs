@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace OBDEZA {
 	public class DMGCtrl : NonBehaviourSingleton<DMGCtrl> {
-		private static readonly int ENEMY_LAYER_IDX = LayerMask.NameToLayer("Enemy");
+		private static readonly int ENEMY_LAYER_IDX = LayerMask.NameToLayer(Constants.Layer.Enemy);
 
 		public override void Init ()
 		{

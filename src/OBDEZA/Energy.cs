@@ -31,7 +31,7 @@ namespace OBDEZA
 
         private void _Process(Collider c)
         {
-            if (c.CompareTag("Player"))
+            if (c.CompareTag(Constants.Tags.Player))
             {
                 BaseLvCtrl lvCtrl = LvUtil.GetLvCtrl();
                 EnergyPanel energyPanel = lvCtrl.GetEnergyModule();
@@ -43,7 +43,7 @@ namespace OBDEZA
 
                 energyPanel.Energy = Mathf.Min(100.0f, energyPanel.Energy + m_EnergyVolume);
 
-                AudioCtrl.Instance.PlayOneShot("EnergyGet");
+                AudioCtrl.Instance.PlayOneShot(Constants.Audios.EnergyGet);
 
                 GameObject.Destroy(gameObject);
             }

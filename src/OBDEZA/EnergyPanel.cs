@@ -28,8 +28,8 @@ namespace OBDEZA {
 			Dbg.Assert( valueTr != null, "EnergyPanel.Start: cannot find Value lable" );
 			m_Value = valueTr.GetComponent<UILabel>();
 
-			m_ConnKeeper.Add( GlobalEventSet.Instance, "EvtAfterShootLink", _OnAfterShootLink );
-			m_ConnKeeper.Add( GlobalEventSet.Instance, "ReqGunCoreShootBullet", _OnReq_GunCoreShootBullet);
+			m_ConnKeeper.Add( GlobalEventSet.Instance, EvtAfterShootLink.SNAME, _OnAfterShootLink );
+			m_ConnKeeper.Add( GlobalEventSet.Instance, ReqGunCoreShootBullet.SNAME, _OnReq_GunCoreShootBullet);
 		}
 
 		// Update is called once per frame

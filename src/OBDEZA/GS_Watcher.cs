@@ -9,10 +9,10 @@ namespace OBDEZA
     {
         void Awake()
         {
-            var tGlobalScript = GameObject.FindGameObjectWithTag( "GlobalScript" );
+            var tGlobalScript = GameObject.FindGameObjectWithTag( Constants.Tags.GlobalScript );
             if( tGlobalScript == null )
             {
-                var prefab = Resources.Load( "GlobalScript" ) as GameObject;
+                var prefab = Resources.Load( Constants.Res.GlobalScript ) as GameObject;
                 Dbg.Assert( prefab != null, "GS_Watcher.Awake: failed to get gsPrafab" );
                 GameObject.Instantiate( prefab );
             }

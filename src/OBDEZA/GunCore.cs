@@ -26,7 +26,7 @@ namespace OBDEZA
 			if(!m_IsLinked)
 				return;
 
-			if(InputCtrl.GetBool("Unlink"))
+			if(InputCtrl.GetBool(InputCtrl.ACT_UNLINK))
 			{
 				ReqUnlink();
 				return;
@@ -40,7 +40,7 @@ namespace OBDEZA
 				return;
 			}
 			
-			if(InputCtrl.GetBool("LinkEffect1"))
+			if(InputCtrl.GetBool(InputCtrl.ACT_LINKEFFECT1))
 			{
 				// shoot
 				if(_MeetShootInterval())
@@ -52,7 +52,7 @@ namespace OBDEZA
 					evt.Release();
 					if(!isPermitted)
 					{
-						Singleton<AudioCtrl>.Instance.PlayOneShot("Switch_Err");
+						Singleton<AudioCtrl>.Instance.PlayOneShot(Constants.Audios.Switch_Err);
 						return;
 					}
 

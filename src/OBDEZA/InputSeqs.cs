@@ -304,7 +304,7 @@ namespace OBDEZA
 			}
 			else
 			{
-				if( m_ButtonDownDuration > 0.016666668f && m_ButtonDownDuration < m_MaxHoldTimeLen )
+				if( m_ButtonDownDuration > Constants.Setting.FIXED_FRAME_INTERVAL && m_ButtonDownDuration < m_MaxHoldTimeLen )
 					m_Completed = true;
 				m_ButtonDownDuration = 0f;
 			}

@@ -49,7 +49,7 @@ namespace OBDEZA
             if( m_State == State.Normal )
             {
                 TweenColor.Begin( gameObject, m_ColorChangeTime, m_HoverColor );
-                Singleton<AudioCtrl>.Instance.PlayOneShot( "Mec_Hint" );
+                Singleton<AudioCtrl>.Instance.PlayOneShot( Constants.Audios.Mec_Hint );
             }
         }
 
@@ -72,7 +72,7 @@ namespace OBDEZA
             {
                 m_State = State.MouseUp;
                 TweenColor.Begin( gameObject, m_ColorChangeTime, m_MouseUpColor );
-                Singleton<AudioCtrl>.Instance.PlayOneShot( "Mec_Confirm" );
+                Singleton<AudioCtrl>.Instance.PlayOneShot( Constants.Audios.Mec_Confirm );
                 var mainCanvas = LvUtil.GetSceneObjGO();
                 var lvCtrl = mainCanvas.GetComponent<Lv1_Ctrl>();
                 Dbg.Assert( lvCtrl != null, "Lv1_PointToStart.OnMouseUp: failed to get Lv1_Ctrl" );

@@ -64,7 +64,7 @@ namespace OBDEZA {
       base.Reset();
       RenderSettings.fog = true;
       RenderSettings.ambientLight = Color.black;
-      GameObject[] tg = GameObject.FindGameObjectsWithTag("LevelTrigger");
+      GameObject[] tg = GameObject.FindGameObjectsWithTag(Constants.Tags.LevelTrigger);
       foreach (GameObject go in tg) {
         go.SendMessage("Reset", SendMessageOptions.DontRequireReceiver);
       }
@@ -73,7 +73,7 @@ namespace OBDEZA {
       }
       switch (m_CurrentCheckpoint) {
       case 0:
-        m_EnergyModule.Energy = 0.0f;
+        m_EnergyModule.Energy = StartEnergy0;
         m_CurPlatformSpd = 0.0f;
         m_EntryDoorOpened = false;
         break;
@@ -118,12 +118,12 @@ namespace OBDEZA {
     //------------------------------------------------
     private void OnEnterDoorFrameTrigger(GameObject go) {
       m_CurrentCheckpoint = 1;
-      Singleton<AudioCtrl>.Instance.PlayOneShot("LightOff");
+      Singleton<AudioCtrl>.Instance.PlayOneShot(Constants.Audios.LightOff);
       go.SetActive(false);
     }
     private void OnTrapDropTrigger(GameObject src) {
-      Singleton<AudioCtrl>.Instance.PlayOneShot("LightOff");
-      Singleton<AudioCtrl>.Instance.PlayOneShot("HugeImpact1");
+      Singleton<AudioCtrl>.Instance.PlayOneShot(Constants.Audios.LightOff);
+      Singleton<AudioCtrl>.Instance.PlayOneShot(Constants.Audios.HugeImpact1);
       m_TrapRB.isKinematic = false;
       m_CakeAnim.Stop();
       m_CakeAnim.rigidbody.isKinematic = false;
@@ -255,7 +255,7 @@ namespace OBDEZA {
       }
     }
     public void OnSwipeHit() {
-      Singleton<AudioCtrl>.Instance.PlayOneShotFollow("HugeImpact1", NonBehaviourSingleton<PlayerCtrl>.Instance.PlayerTr);
+      Singleton<AudioCtrl>.Instance.PlayOneShotFollow(Constants.Audios.HugeImpact1, NonBehaviourSingleton<PlayerCtrl>.Instance.PlayerTr);
       Rigidbody playerRb = NonBehaviourSingleton<PlayerCtrl>.Instance.PlayerRb;
       playerRb.AddExplosionForce(
         m_SwipePower, m_RightHandTr.position, m_ClapRadius, 0.0f, ForceMode.Impulse
@@ -265,11 +265,11 @@ namespace OBDEZA {
     //------------------------------------------------
     // animation callback
     private void Msg_FootStep(int cnter) {
-      Singleton<AudioCtrl>.Instance.PlayOneShot("GiantRobotStep", m_HeadTr);
+      Singleton<AudioCtrl>.Instance.PlayOneShot(Constants.Audios.GiantRobotStep, m_HeadTr);
       LvUtil.ShakeCam(STEP_SHAKE_PARAM * cnter, 0.3f);
     }
     private void Msg_Howl() {
-      Singleton<AudioCtrl>.Instance.PlayOneShot("GiantRobotHowl", m_HeadTr);
+      Singleton<AudioCtrl>.Instance.PlayOneShot(Constants.Audios.GiantRobotHowl, m_HeadTr);
       LvUtil.ShakeCam(0.06f, 2.0f);
       LvUtil.GetLvCtrl().SetBlur(HOWL_BLUR);
     }
@@ -277,10 +277,10 @@ namespace OBDEZA {
       Singleton<AudioCtrl>.Instance.StartPlaylist();
     }
     private void Msg_HintClap() {
-      Singleton<AudioCtrl>.Instance.PlayOneShot("GiantRobotHintClap");
+      Singleton<AudioCtrl>.Instance.PlayOneShot(Constants.Audios.GiantRobotHintClap);
     }
     private void Msg_Clap() {
-      Singleton<AudioCtrl>.Instance.PlayOneShot("GiantRobotClap");
+      Singleton<AudioCtrl>.Instance.PlayOneShot(Constants.Audios.GiantRobotClap);
       LvUtil.ShakeCam(0.06f, 2.0f);
       Rigidbody playerRb = NonBehaviourSingleton<PlayerCtrl>.Instance.PlayerRb;
       playerRb.AddExplosionForce(
@@ -288,7 +288,7 @@ namespace OBDEZA {
       );
     }
     private void Msg_HintSwipe() {
-      Singleton<AudioCtrl>.Instance.PlayOneShot("GiantRobotSwipe", m_RightHandTr);
+      Singleton<AudioCtrl>.Instance.PlayOneShot(Constants.Audios.GiantRobotSwipe, m_RightHandTr);
     }
     private void Msg_HideHP() {
       m_HPPanel.gameObject.SetActive(false);
@@ -298,7 +298,7 @@ namespace OBDEZA {
     }
     private void Msg_FallDeath() {
       Singleton<AudioCtrl>.Instance.FadePlaylist(0.0f, 1.0f);
-      Singleton<AudioCtrl>.Instance.PlayOneShot("GiantRobotDie");
+      Singleton<AudioCtrl>.Instance.PlayOneShot(Constants.Audios.GiantRobotDie);
     }
     private void Msg_End() {
       Lv7_Ctrl lvCtrl = LvUtil.GetLvCtrl() as Lv7_Ctrl;
@@ -410,7 +410,7 @@ namespace OBDEZA {
     }
 
     private void OnCollisionEnter(Collision c) {
-      if (c.collider.CompareTag("Player")) {
+      if (c.collider.CompareTag(Constants.Tags.Player)) {
         m_RobotScript.OnSwipeHit();
       }
     }

@@ -7,7 +7,7 @@ namespace OBDEZA {
   public class LvUtil {
     //------------------------------------------------
     public static GameObject GetSceneObjGO() {
-      GameObject go = GameObject.FindGameObjectWithTag("SceneObjs");
+      GameObject go = GameObject.FindGameObjectWithTag(Constants.Tags.SceneObjs);
       Dbg.Assert(go != null, "LvUtil.GetSceneObjGO: failed to find GO of sceneObjs");
       return go;
     }
@@ -67,7 +67,7 @@ namespace OBDEZA {
     }
 
     public static bool IsPlayer(Collider c) {
-      return (!c.isTrigger && c.CompareTag("Player"));
+      return (!c.isTrigger && c.CompareTag(Constants.Tags.Player));
     }
     //------------------------------------------------
     public static void ShakeCam(float amount, float duration) {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace OBDEZA {
 	public class MainCtrl : Singleton<MainCtrl> {
-		const float FixedDeltaTime = 1.0f / 60.0f;
+		const float FixedDeltaTime = Constants.Setting.FIXED_FRAME_INTERVAL;
 
 		private int	m_CurLevel = 1;
 		private bool m_isLoadingLevel = false;
@@ -71,9 +71,9 @@ namespace OBDEZA {
 
 			m_ElapsedTime += Time.deltaTime;
 
-			if ( m_ElapsedTime > 0.5f ) {
+			if ( m_ElapsedTime > Constants.Setting.MAX_ELAPSED_THRESHOLD ) {
 				Dbg.LogWarn("MainCtrl.Update: ElpasedTime exceed threshold: {0}, at FF {1}", m_ElapsedTime, TimeMgr.FixedFrameCount );
-				m_ElapsedTime = 0.5f;
+				m_ElapsedTime = Constants.Setting.MAX_ELAPSED_THRESHOLD;
 			}
 
 			// until we catch up with the fixed frame rate
@@ -109,7 +109,7 @@ namespace OBDEZA {
 
 			var curLvl = Application.loadedLevelName;
 			var curProf = NonBehaviourSingleton<ProfileMgr>.Instance.CurrentData;
-			if ( curLvl == "Lv1" && curProf.CurrentLevel != "Lv8" ) {
+			if ( curLvl == Constants.Level.StartLevel && curProf.CurrentLevel != Constants.Level.LastLevel ) {
 				return;
 			}
 			curProf.CurrentLevel = curLvl;
@@ -159,11 +159,11 @@ namespace OBDEZA {
 			FastBloom bloom = NonBehaviourSingleton<PlayerCtrl>.Instance.CamTr.GetComponent<FastBloom>();
 			float oldIntensity = bloom.intensity;
 
-			Singleton<AudioCtrl>.Instance.PlayOneShot( "Ascension" );
+			Singleton<AudioCtrl>.Instance.PlayOneShot( Constants.Audios.Ascension );
 			var lvCtrl = LvUtil.GetLvCtrl();
 			lvCtrl.FadeOut();
-			for ( int i = 0; i < 150; i++ ) {
-				float t = ((float)i)/150;
+			for ( int i = 0; i < Constants.Setting.SWITCH_LEVEL_WAIT_FF; i++ ) {
+				float t = ((float)i)/Constants.Setting.SWITCH_LEVEL_WAIT_FF;
 				bloom.intensity = Mathf.Lerp( oldIntensity, 2.5f, t );
 				yield return 0;
 			}

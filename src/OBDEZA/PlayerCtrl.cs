@@ -135,12 +135,12 @@ public class PlayerCtrl: NonBehaviourSingleton<PlayerCtrl> {
 		_ChkResetLevel();
 
 		if(!m_IsLinked && !m_IsFreezeControl && _AllowMove()) { 
-			if(InputCtrl.GetBool("Running")) { 
+			if(InputCtrl.GetBool(InputCtrl.ACT_RUNNING)) { 
 				mul = 2f; 
 			}
 
-			float forwardMov = InputCtrl.GetFloat("ForwardMov") * mul;
-			float horMov = InputCtrl.GetFloat("HorizontalMov") * mul;
+			float forwardMov = InputCtrl.GetFloat(InputCtrl.ACT_FORWARD) * mul;
+			float horMov = InputCtrl.GetFloat(InputCtrl.ACT_HORIZONTAL) * mul;
 
 			//player horizontal moving
 			float forwardVel = forwardMov*spd;
@@ -188,7 +188,7 @@ public class PlayerCtrl: NonBehaviourSingleton<PlayerCtrl> {
 		if(!m_IsLinked && !m_IsFreezeControl) { 
 			//jump
 			if(m_NonGroundCnter < NON_GROUND_LIMIT &&
-				m_PrevJumpCnter > THRES_PREV_JUMP && InputCtrl.GetBool("Jump"))
+				m_PrevJumpCnter > THRES_PREV_JUMP && InputCtrl.GetBool(InputCtrl.ACT_JUMP))
 			{  
 				m_PrevJumpCnter = 0;
 				m_PlayerRB.AddForce(0, jmpForce, 0, ForceMode.VelocityChange);
@@ -199,7 +199,7 @@ public class PlayerCtrl: NonBehaviourSingleton<PlayerCtrl> {
 			}
 
 			//shooting
-			isShooting = InputCtrl.GetBool("Link");
+			isShooting = InputCtrl.GetBool(InputCtrl.ACT_LINK);
 			if(AllowShoot && isShooting) { 
 				ShootLink();
 			}
@@ -285,7 +285,7 @@ public class PlayerCtrl: NonBehaviourSingleton<PlayerCtrl> {
 			DbgWatcher.AddEntry("RayTarget:", hitTr==null?"null":hitTr.name);
 
 			if(hitTr != null) { 
-				if(hitTr.CompareTag("Shootable")) {
+				if(hitTr.CompareTag(Constants.Tags.Shootable)) {
 					var linkable = hitTr.GetComponent<BaseGCore>();
 					if(linkable.CanLink()) {
 						linkable.ReqLink();
@@ -337,7 +337,7 @@ public class PlayerCtrl: NonBehaviourSingleton<PlayerCtrl> {
 	void _InitPlayer() { 
 		//get ptr
 		{
-			var playerObj = GameObject.FindGameObjectWithTag("Player");
+			var playerObj = GameObject.FindGameObjectWithTag(Constants.Tags.Player);
 			Dbg.Assert(playerObj != null, "PlayerCtrl._InitPlayer: failed to get player object");
 			m_PlayerTr = playerObj.transform;
 
@@ -352,7 +352,7 @@ public class PlayerCtrl: NonBehaviourSingleton<PlayerCtrl> {
 		}
 		//get cam
 		{
-			var camObj = GameObject.FindGameObjectWithTag("MainCamera");
+			var camObj = GameObject.FindGameObjectWithTag(Constants.Tags.MainCam);
 			Dbg.Assert(camObj != null, "PlayerCtrl._InitPlayer: failed to get MainCamera object");
 
 			m_CamTr = camObj.transform;
@@ -395,8 +395,8 @@ public class PlayerCtrl: NonBehaviourSingleton<PlayerCtrl> {
 		ConfigData cfg = Singleton<ConfigData>.Instance;
 		float mul = cfg.XRotMul; 
 		float mul2= cfg.YRotMul;
-		float rotX = InputCtrl.GetFloat("XRotate")*mul;
-		float rotY = InputCtrl.GetFloat("YRotate")*mul2;
+		float rotX = InputCtrl.GetFloat(InputCtrl.ACT_CAM_XROT)*mul;
+		float rotY = InputCtrl.GetFloat(InputCtrl.ACT_CAM_YROT)*mul2;
 
 		m_XRotDeg = Mathf.Clamp(m_XRotDeg+rotX, -XRotLimit, XRotLimit);
 		m_CamTr.localEulerAngles = new Vector3(m_XRotDeg, 0, 0);
@@ -447,7 +447,7 @@ public class PlayerCtrl: NonBehaviourSingleton<PlayerCtrl> {
 		bool bIsTarget = false;
 		Color c = Colors.NonTargetLaser;
 
-		if(hitTr.CompareTag("Shootable")) { 
+		if(hitTr.CompareTag(Constants.Tags.Shootable)) { 
 			c = Colors.TargetLaser;
 			bIsTarget = true;
 		}
@@ -649,7 +649,7 @@ public class PlayerCtrl: NonBehaviourSingleton<PlayerCtrl> {
 	bool 		m_IsLinked;
 	bool 		m_IsGrounded;
 	bool 		m_IsCollided;
-	float 		m_LastShootTime	= NO_COLLIDE_SPD;
+	float 		m_LastShootTime	= -1f;
 	float		m_PrevCollideSpd= NO_COLLIDE_SPD;
 	bool		m_IsFreezeControl;
 	float		m_XRotDeg;

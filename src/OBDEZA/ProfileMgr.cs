@@ -117,7 +117,7 @@ namespace OBDEZA {
 		}
 
 		string _GenKey( int idx ) {
-			return "slot" + idx;
+			return Constants.Save.SLOT + idx;
 		}
 
 		string _Prof2Str( UserProfile prof ) {
@@ -171,7 +171,7 @@ namespace OBDEZA {
 			m_name = null;
 			m_HighScoreLo = m_HighScoreHi = 0;
 			m_HighScore = -1;
-			m_CurrentLevel = "Lv1";
+			m_CurrentLevel = Constants.Level.StartLevel;
 		}
 
 		public long GetHighScore() {
@@ -194,6 +194,6 @@ namespace OBDEZA {
 		int		m_HighScoreHi;
 
 		long	m_HighScore = -1;
-		string	m_CurrentLevel = "Lv1";
+		string	m_CurrentLevel = Constants.Level.StartLevel;
 	}
 }

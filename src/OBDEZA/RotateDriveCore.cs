@@ -50,26 +50,26 @@ namespace OBDEZA
 			// play sfx when it is spinning
 			if(m_Rb.angularVelocity.magnitude > MIN_ANGULAR_VELOCITY)
 			{
-				Singleton<AudioCtrl>.Instance.PlayOneShotFollow("RotateDrive", m_Tr);
+				Singleton<AudioCtrl>.Instance.PlayOneShotFollow(Constants.Audios.RotateDrive, m_Tr);
 			}
 			
 			if(!m_IsLinked)
 				return ;
 			
-			if(InputCtrl.GetBool("Unlink"))
+			if(InputCtrl.GetBool(InputCtrl.ACT_UNLINK))
 			{
 				ReqUnlink();
 				return;
 			}
 
-			if(InputCtrl.GetBool("LinkEffect1"))
+			if(InputCtrl.GetBool(InputCtrl.ACT_LINKEFFECT1))
 			{
 				Vector3 torque = m_LocalRotateAxis * m_TorquePower * Time.fixedDeltaTime;
 				m_Rb.AddRelativeTorque(torque);
 				
 				DbgWatcher.AddEntry("RotateDriveTorque:", torque.ToString());
 			}
-			else if(InputCtrl.GetBool("LinkEffect2"))
+			else if(InputCtrl.GetBool(InputCtrl.ACT_LINKEFFECT2))
 			{
 				Vector3 torque = (-m_LocalRotateAxis) * m_TorquePower * Time.fixedDeltaTime ;
 				m_Rb.AddRelativeTorque(torque);

@@ -21,7 +21,7 @@ namespace OBDEZA
 				return;
 			Dbg.Log("Springer.OnTriggerEnter: {0}", c.name);
 			
-			Singleton<AudioCtrl>.Instance.PlayOneShotFollow("Springer", m_Tr);
+			Singleton<AudioCtrl>.Instance.PlayOneShotFollow(Constants.Audios.Springer, m_Tr);
 		}
 
 		private void OnTriggerExit(Collider c)
