@@ -269,11 +269,11 @@ public class CmdConsole : Singleton<CmdConsole>
 		return bSuccess;
 	}
 	
-	private void _ShowHistory(int HistoryIdx)
+	private void _ShowHistory(int idx)
 	{
 		if(m_History.Count > 0)
 		{
-			m_editstr = m_History.Get(HistoryIdx);
+			m_editstr = m_History.Get(idx);
 		}
 	}
 

@@ -107,8 +107,8 @@ public class LaunchCore : BaseGCore
 		{
 			// compute launch force
 			float distance = (m_Tr.position - playerRb.position).magnitude;
-			float deltaDist = Mathf.InverseLerp(m_MinDist, m_MaxDist, distance);
-			float force = Mathf.Lerp(m_MaxForce, m_MinForce, deltaDist);
+			float distRatio = Mathf.InverseLerp(m_MinDist, m_MaxDist, distance);
+			float force = Mathf.Lerp(m_MaxForce, m_MinForce, distRatio);
 		
 			// get player forward direction
 			Transform camTr = NonBehaviourSingleton<PlayerCtrl>.Instance.CamTr;

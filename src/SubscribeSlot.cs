@@ -5,9 +5,9 @@ using System;
 public class SubscribeSlotComparer : IComparer<SubscribeSlot> {
 	public int Compare( SubscribeSlot lhs, SubscribeSlot rhs ) {
 		// note that larger priority means handling later
-		int ly = lhs.GetPriority();
-		int ry = rhs.GetPriority();
-		int v = Math.Sign( ry - ly );
+		int lPriority = lhs.GetPriority();
+		int rPriority = rhs.GetPriority();
+		int v = Math.Sign( rPriority - lPriority );
 		return v == 0 ? lhs.m_uid - rhs.m_uid : v;
 	}
 }

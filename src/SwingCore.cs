@@ -32,8 +32,8 @@ public class SwingCore : BaseGCore
 		Vector3 playerPos = playerRb.position;
 		Vector3 selfPos = m_Tr.position;
 		
-		Vector3 actual = playerPos - selfPos;
-		float dist = actual.magnitude;
+		Vector3 toPlayer = playerPos - selfPos;
+		float dist = toPlayer.magnitude;
 		
 		
 		Vector3 distDir = (selfPos - playerPos).normalized;
@@ -42,17 +42,17 @@ public class SwingCore : BaseGCore
 		if(! isGrounded)
 		{
 			// divide obtained force into two components
-			Vector3 gFace = playerRb.mass * Physics.gravity;
+			Vector3 gForce = playerRb.mass * Physics.gravity;
 			Vector3 paraGravity;
 			if(playerPos.y > selfPos.y)
 			{
-				paraGravity = gFace;
+				paraGravity = gForce;
 			}
 			else
 			{
-				float vertCmp = - Vector3.Dot(gFace, distDir);
+				float vertCmp = - Vector3.Dot(gForce, distDir);
 				Vector3 vertForce = vertCmp * distDir;
-				paraGravity = gFace + vertForce;
+				paraGravity = gForce + vertForce;
 				
 				if(Vector3.Dot(paraGravity, playerRb.velocity) > 0.0f)
 				{

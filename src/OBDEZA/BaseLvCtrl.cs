@@ -35,8 +35,8 @@ namespace OBDEZA
             if( bEnable )
             {
                 var res = NonBehaviourSingleton<ResMgr>.Instance.GetRes( Constants.Res.EnergyPanel );
-                var prefab0 = res.Get<GameObject>();
-                var go = (GameObject) Instantiate( prefab0 );
+                var prefab = res.Get<GameObject>();
+                var go = (GameObject) Instantiate( prefab );
                 go.name = "EnergyPanel";
                 var armUiGo = GameObject.FindGameObjectWithTag( Constants.Tags.ArmUI );
                 Misc.AddChild( armUiGo, go, inheritTransform: true );
@@ -48,9 +48,9 @@ namespace OBDEZA
                 var armUiGo = GameObject.FindGameObjectWithTag( Constants.Tags.ArmUI );
                 if( armUiGo != null )
                 {
-                    var tr0 = armUiGo.transform.Find( "EnergyPanel" );
-                    if( tr0 != null )
-                        Destroy( tr0.gameObject );
+                    var panelTr = armUiGo.transform.Find( "EnergyPanel" );
+                    if( panelTr != null )
+                        Destroy( panelTr.gameObject );
                 }
                 m_EnergyModule = null;
                 return null;
@@ -162,11 +162,11 @@ namespace OBDEZA
             NonBehaviourSingleton<PlayerCtrl>.Instance.IsDead = true;
 
             // notify all shootables to reset
-            GameObject[] gos0 = GameObject.FindGameObjectsWithTag( Constants.Tags.Shootable );
-            foreach( var go0 in gos0 )
+            GameObject[] gos = GameObject.FindGameObjectsWithTag( Constants.Tags.Shootable );
+            foreach( var go in gos )
             {
-                BaseGCore core = go0.GetComponent<BaseGCore>();
-                Dbg.Assert( core != null, "BaseLvCtrl.OnDeath: core is null : {0}", go0.name );
+                BaseGCore core = go.GetComponent<BaseGCore>();
+                Dbg.Assert( core != null, "BaseLvCtrl.OnDeath: core is null : {0}", go.name );
                 core.OnDeath();
             }
 
@@ -414,13 +414,13 @@ namespace OBDEZA
             {
                 tex = NonBehaviourSingleton<GameUICtrl>.Instance.CursorTex;
             }
-            var go = LvUtil.GetRayTarget();
-            bool btargetShootable = go != null && go.CompareTag( Constants.Tags.Shootable );
+            var hitTr = LvUtil.GetRayTarget();
+            bool btargetShootable = hitTr != null && hitTr.CompareTag( Constants.Tags.Shootable );
             // change cursor color according to target
             var cursorColor = Color.white;
             if( btargetShootable )
             {
-                var core = go.GetComponent<BaseGCore>();
+                var core = hitTr.GetComponent<BaseGCore>();
                 cursorColor = core.CanLink() ? Color.red : Color.yellow;
             }
 

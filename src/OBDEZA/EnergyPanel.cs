@@ -15,7 +15,7 @@ namespace OBDEZA {
 		}
 
 		private Transform		m_Tr;
-		private UILabel			m_Value;
+		private UILabel			m_ValueLabel;
 		private float			m_CurEnergy = 100;
 		private bool			m_ForbidShoot = false;
 
@@ -26,7 +26,7 @@ namespace OBDEZA {
 			m_Tr = transform;
 			var valueTr = m_Tr.Find("BG/Value");
 			Dbg.Assert( valueTr != null, "EnergyPanel.Start: cannot find Value lable" );
-			m_Value = valueTr.GetComponent<UILabel>();
+			m_ValueLabel = valueTr.GetComponent<UILabel>();
 
 			m_ConnKeeper.Add( GlobalEventSet.Instance, EvtAfterShootLink.SNAME, _OnAfterShootLink );
 			m_ConnKeeper.Add( GlobalEventSet.Instance, ReqGunCoreShootBullet.SNAME, _OnReq_GunCoreShootBullet);
@@ -43,7 +43,7 @@ namespace OBDEZA {
 		}
 
 		void _SetEnergyText( float v ) {
-			m_Value.text = v.ToString("F0");
+			m_ValueLabel.text = v.ToString("F0");
 		}
 
 		void _AllowShoot() {

@@ -37,7 +37,7 @@ namespace OBDEZA
 		{
 		}
 
-		void _FindLabelREF( ref UILabel uiLabel, string trPath )
+		void _FindLabelRef( ref UILabel uiLabel, string trPath )
 		{
 			Transform uiTr = m_UIRoot.Find( trPath );
 			Dbg.Assert( uiTr != null, "GameUICtrl._FindLabelRef: failed to find {0}", trPath );

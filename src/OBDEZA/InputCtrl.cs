@@ -128,25 +128,25 @@ namespace OBDEZA
 			m_InputCategory = Constants.InputCategory.PC;
 			m_InputBuffer = new InputBuffer();
 
-			InputBufferSO ibso_ = null;
+			InputBufferSO ibso = null;
 			switch( m_InputCategory )
 			{
 			case Constants.InputCategory.PC:
-				ResMgr.Res res = NonBehaviourSingleton<ResMgr>.Instance.GetRes( "PCInput" );
-				Dbg.Assert( res.Valid, "InputCtrl._PlatformDependentInit: failed to load resource: PCInput" );
-				ibso_ = res.m_Resource as InputBufferSO;
+				ResMgr.Res pcRes = NonBehaviourSingleton<ResMgr>.Instance.GetRes( "PCInput" );
+				Dbg.Assert( pcRes.Valid, "InputCtrl._PlatformDependentInit: failed to load resource: PCInput" );
+				ibso = pcRes.m_Resource as InputBufferSO;
 				break;
 			case Constants.InputCategory.Mobile:
-				ResMgr.Res res2 = NonBehaviourSingleton<ResMgr>.Instance.GetRes( "MobileInput" );
-				Dbg.Assert( res2.Valid, "InputCtrl._PlatformDependentInit: failed to load resource: MobileInput" );
-				ibso_ = res2.m_Resource as InputBufferSO;
+				ResMgr.Res mobileRes = NonBehaviourSingleton<ResMgr>.Instance.GetRes( "MobileInput" );
+				Dbg.Assert( mobileRes.Valid, "InputCtrl._PlatformDependentInit: failed to load resource: MobileInput" );
+				ibso = mobileRes.m_Resource as InputBufferSO;
 				break;
 			default:
 				Dbg.LogErr( "InputCtrl._PlatformDependentInit: unexpected type: {0}", m_InputCategory );
 				break;
 			}
 
-			_InitInputBuffer( ibso_ );
+			_InitInputBuffer( ibso );
 		}
 
 		void _InitInputBuffer( InputBufferSO ibso )

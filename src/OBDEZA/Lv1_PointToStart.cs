@@ -73,8 +73,8 @@ namespace OBDEZA
                 m_State = State.MouseUp;
                 TweenColor.Begin( gameObject, m_ColorChangeTime, m_MouseUpColor );
                 Singleton<AudioCtrl>.Instance.PlayOneShot( Constants.Audios.Mec_Confirm );
-                var mainCanvas = LvUtil.GetSceneObjGO();
-                var lvCtrl = mainCanvas.GetComponent<Lv1_Ctrl>();
+                var sceneObjGo = LvUtil.GetSceneObjGO();
+                var lvCtrl = sceneObjGo.GetComponent<Lv1_Ctrl>();
                 Dbg.Assert( lvCtrl != null, "Lv1_PointToStart.OnMouseUp: failed to get Lv1_Ctrl" );
                 lvCtrl.OnConfirmStart();
             }

@@ -907,7 +907,7 @@ namespace ExtMethods
 		public static void SetLocalScale(this GameObject go, GOExt.FIELD f, params float[] p)
 		{
 			Transform t = go.transform;
-			Vector3 posSrc = t.localScale, posTarg = posSrc;
+			Vector3 scaleSrc = t.localScale, scaleTarg = scaleSrc;
 			int cnt = FIELDCNT[(uint)f];
 			if (cnt == 0) {
 				return;
@@ -916,16 +916,16 @@ namespace ExtMethods
 			int argIdx = 0;
 			int fVal = (int)f;	// for bit comparison
 			if ((fVal & 1) != 0) {
-				posTarg.x = p[argIdx++];
+				scaleTarg.x = p[argIdx++];
 			}
 			if ((fVal & 2) != 0) {
-				posTarg.y = p[argIdx++];
+				scaleTarg.y = p[argIdx++];
 			}
 			if ((fVal & 4) != 0) {
-				posTarg.z = p[argIdx++];
+				scaleTarg.z = p[argIdx++];
 			}
-			if (posTarg != posSrc) {
-				go.transform.localScale = posTarg;
+			if (scaleTarg != scaleSrc) {
+				go.transform.localScale = scaleTarg;
 			}
 		}
 	}

@@ -393,10 +393,10 @@ public class PlayerCtrl: NonBehaviourSingleton<PlayerCtrl> {
 			return;
 
 		ConfigData cfg = Singleton<ConfigData>.Instance;
-		float mul = cfg.XRotMul; 
-		float mul2= cfg.YRotMul;
-		float rotX = InputCtrl.GetFloat(InputCtrl.ACT_CAM_XROT)*mul;
-		float rotY = InputCtrl.GetFloat(InputCtrl.ACT_CAM_YROT)*mul2;
+		float xMul = cfg.XRotMul; 
+		float yMul= cfg.YRotMul;
+		float rotX = InputCtrl.GetFloat(InputCtrl.ACT_CAM_XROT)*xMul;
+		float rotY = InputCtrl.GetFloat(InputCtrl.ACT_CAM_YROT)*yMul;
 
 		m_XRotDeg = Mathf.Clamp(m_XRotDeg+rotX, -XRotLimit, XRotLimit);
 		m_CamTr.localEulerAngles = new Vector3(m_XRotDeg, 0, 0);
@@ -496,8 +496,8 @@ public class PlayerCtrl: NonBehaviourSingleton<PlayerCtrl> {
 	//hand details
 	void _HandDetailUpdate(bool allowUpdate) { 
 		if(allowUpdate) { 
-			var empty = m_Animator.GetCurrentAnimatorStateInfo(ANIMATOR_LAYER_DETAIL);
-			if(empty.nameHash != HASH_STATE_Empty)
+			var stateInfo = m_Animator.GetCurrentAnimatorStateInfo(ANIMATOR_LAYER_DETAIL);
+			if(stateInfo.nameHash != HASH_STATE_Empty)
 				return;
 
 			ConfigData configD = Singleton<ConfigData>.Instance;
