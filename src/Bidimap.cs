@@ -143,8 +143,7 @@ public class Bidimap<K,V>
 		{
 			get
 			{
-				KeyValuePair<K, V> current = m_E.Current;
-				return current;
+				return m_E.Current;
 			}
 		}
 	}
@@ -167,8 +166,7 @@ public class Bidimap<K,V>
 		{
 			get
 			{
-				KeyValuePair<K, V> current = m_E.Current;
-				return current.Key;
+				return m_E.Current.Key;
 			}
 		}
 	}
@@ -191,8 +189,7 @@ public class Bidimap<K,V>
 		{
 			get
 			{
-				KeyValuePair<V, K> current = m_E.Current;
-				return current.Key;
+				return m_E.Current.Key;
 			}
 		}
 	}

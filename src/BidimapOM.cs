@@ -260,8 +260,7 @@ public class BidimapOM<K,V>
 		{
 			get
 			{
-				KeyValuePair<V, K> current = m_E.Current;
-				return current.Key;
+				return m_E.Current.Key;
 			}
 		}
 	}

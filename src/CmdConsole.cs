@@ -202,10 +202,9 @@ public class CmdConsole : Singleton<CmdConsole>
 		}
 		else
 		{
-			string source = original;
 			try
 			{
-				object[] ret = m_L.DoString(source);
+				object[] ret = m_L.DoString(original);
 				
 				if(ret != null && ret.Length > 0)
 				{

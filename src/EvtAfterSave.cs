@@ -43,9 +43,7 @@ public class EvtAfterSave : EvtArg {
 	#region public
 	public static EvtAfterSave Acquire()
 	{
-		EvtAfterSave evt = s_pool.Spawn();
-		
-		return evt;
+		return s_pool.Spawn();
 	}
 	
 	public override void Release()

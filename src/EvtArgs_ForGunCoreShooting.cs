@@ -8,7 +8,7 @@ public class ReqGunCoreShootBullet : EvtArg
     /// Each event class takes the next number from the shared counter when its statics initialize,
     /// so the value depends on initialization order.
     /// </summary>
-    public static readonly int sm_guid = EvtArg.sg_guid += 1;
+    public static readonly int sm_guid = ++sg_guid;
     static ObjectPool<ReqGunCoreShootBullet> s_pool = new ObjectPool<ReqGunCoreShootBullet>(SNAME);
 
     public bool m_AllowGunCoreShoot = true;
@@ -38,9 +38,9 @@ public class ReqGunCoreShootBullet : EvtArg
 public class EvtAfterShootLink : EvtArg
 {
     public const string SNAME = "EvtAfterShootLink";
-    public static readonly int sm_guid = EvtArg.sg_guid += 1;
+    public static readonly int sm_guid = ++sg_guid;
     static ObjectPool<EvtAfterShootLink> s_pool = new ObjectPool<EvtAfterShootLink>(SNAME);
-    public OBDEZA.BaseGCore core;
+    public BaseGCore core;
 
     public override string Name { get { return SNAME; } }
     public override int GID { get { return sm_guid; } }

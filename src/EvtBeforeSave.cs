@@ -43,9 +43,7 @@ public class EvtBeforeSave : EvtArg {
 	#region public
 	public static EvtBeforeSave Acquire()
 	{
-		EvtBeforeSave evt = s_pool.Spawn();
-		
-		return evt;
+		return s_pool.Spawn();
 	}
 	
 	public override void Release()

@@ -230,7 +230,7 @@ public class Multimap<K, V>
             m_bNotFirstTime = false;
         }
 
-        public bool Valid { get { return !(m_mmap == null); } }
+        public bool Valid { get { return m_mmap != null; } }
         public MultiMapKeyValuePair Current { get { return new MultiMapKeyValuePair(m_IE.Current.Key, m_ValIE.Current); } }
 
         public bool MoveNext()

@@ -55,7 +55,6 @@ public class RotateCore : BaseGCore
 		if(! isGrounded)
 		{
 			Vector3 playerPos2 = playerRb.position;
-			float dist2 = (selfPos - playerPos2).magnitude;
 			
 			// rotate
 			Vector3 playerLocalPos = m_Tr.InverseTransformPoint(playerPos2);

@@ -260,7 +260,7 @@ public class SortedMultimap<K, V>
         /// <summary>
         /// False only for a default-constructed enumerator, which has no map.
         /// </summary>
-        public bool Valid { get { return !(m_mmap == null); } }
+        public bool Valid { get { return m_mmap != null; } }
         public MultiMapKeyValuePair Current { get { return new MultiMapKeyValuePair(m_IE.Current.Key, m_ValIE.Current); } }
 
         public bool MoveNext()

@@ -363,8 +363,7 @@ namespace OBDEZA
             var len = Constants.Setting.DEATH_WAIT_FF; // 3.5s
             for( var i = 0; i < len; i++ )
             {
-                var curIntensity = Mathf.Lerp( oldIntensity, 2.5f, (float) i / len );
-                bloom.intensity = curIntensity;
+                bloom.intensity = Mathf.Lerp( oldIntensity, 2.5f, (float) i / len );
                 yield return 0;
             }
 

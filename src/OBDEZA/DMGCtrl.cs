@@ -15,8 +15,7 @@ namespace OBDEZA {
 		}
 
 		public HitData AcquireHitData() {
-			var data = Mem.New<HitData>();
-			return data;
+			return Mem.New<HitData>();
 		}
 
 		public void OnHit( HitData data ) {

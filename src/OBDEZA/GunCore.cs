@@ -64,8 +64,7 @@ namespace OBDEZA
 					
 					// create bullet
 					PrefabPool pool = _GetPool();
-					GameObject bulletGo = (GameObject)pool.Spawn();
-					Transform bulletTr = bulletGo.transform;
+					GameObject bulletGo = pool.Spawn();
 					Bullet bullet = bulletGo.GetComponent<Bullet>();
 					Dbg.Assert(bullet != null, "GunCore.FixedUpdate: failed to get Bullet component on {0}", bulletGo.name);
 

@@ -105,7 +105,7 @@ namespace OBDEZA {
       m_CurrentPlatformGen = (m_CurrentPlatformGen + 1) % m_PlatformGens.Count;
       Transform genTransform = m_PlatformGens[genId];
 
-      GameObject platformInst = (GameObject)m_PlatformPool.Spawn();
+      GameObject platformInst = m_PlatformPool.Spawn();
       platformInst.name = PLATFORM_NAME;
       Transform platformTr = platformInst.transform;
       platformTr.position = genTransform.position;

@@ -217,8 +217,7 @@ namespace OBDEZA
 		public static T ParseAsEnum<T>(string s, Type eType)
 		{
 			try {
-				T r = (T)(System.Enum.Parse(eType, s));
-				return r;
+				return (T)System.Enum.Parse(eType, s);
 			}
 			catch(System.ArgumentException) {
 				Dbg.LogWarn("DataUtil.ParseAsEnum: failed to parse {0} as {1}", s, eType.ToString());
@@ -280,7 +279,7 @@ namespace OBDEZA
 		/// <summary>
 		/// One counter per queue, all starting at 0.
 		/// </summary>
-		public static uint[] s_ids = Enumerable.ToArray(Enumerable.Repeat<uint>(0, (int)Q.Q_CNT));
+		public static uint[] s_ids = Enumerable.Repeat<uint>(0, (int)Q.Q_CNT).ToArray();
 		/// <summary>
 		/// Returns the current value, then advances. The first Get(CR) returns 0, and Peek(CR) then
 		/// returns 1. Past uint.MaxValue the counter wraps to 0.
@@ -363,24 +362,20 @@ namespace OBDEZA
 				// output from an earlier call would prefix this one.
 				s_PrettyWriter.Reset();
 				JsonMapper.ToJson(obj, s_PrettyWriter);
-				string ret = s_PrettyWriter.ToString();
-				return ret;
+				return s_PrettyWriter.ToString();
 			}
 			else {
-				string ret = JsonMapper.ToJson(obj);
-				return ret;
+				return JsonMapper.ToJson(obj);
 			}
 		}
 
 		public static T ToObj<T>(string str)
 		{
-			T ret = JsonMapper.ToObject<T>(str);
-			return ret;
+			return JsonMapper.ToObject<T>(str);
 		}
 		public static object ToObj(string str, Type t)
 		{
-			object ret = JsonMapper.ToObject(str, t);
-			return ret;
+			return JsonMapper.ToObject(str, t);
 		}
 
 
@@ -465,8 +460,7 @@ namespace OBDEZA
 				}
 				y = Vector3.Cross(z, x);
 			}
-			Quaternion q = Quaternion.LookRotation(z, y);
-			return q;
+			return Quaternion.LookRotation(z, y);
 		}
 		public static Quaternion LookAtZX(Vector3 lookDir, Vector3 refDir)
 		{
@@ -487,8 +481,7 @@ namespace OBDEZA
 				}
 				x = Vector3.Cross(y, z);
 			}
-			Quaternion q = Quaternion.LookRotation(z, y);
-			return q;
+			return Quaternion.LookRotation(z, y);
 		}
 		/// <summary>
 		/// Cross(x, y) gives z, and LookRotation(z, y) then leaves the local x axis pointing along
@@ -513,8 +506,7 @@ namespace OBDEZA
 				}
 				y = Vector3.Cross(z, x);
 			}
-			Quaternion q = Quaternion.LookRotation(z, y);
-			return q;
+			return Quaternion.LookRotation(z, y);
 		}
 		// when we have lookDir & refDir, we can pass <x, z, x> or <z, y, z>,
 		// but note that <x, z, y> is not allowed since they are not using right-handed axis.
@@ -537,8 +529,7 @@ namespace OBDEZA
 				}
 				z = Vector3.Cross(x, y);
 			}
-			Quaternion q = Quaternion.LookRotation(z, y);
-			return q;
+			return Quaternion.LookRotation(z, y);
 		}
 
 		public static Quaternion LookAtYX(Vector3 lookDir, Vector3 refDir)
@@ -560,8 +551,7 @@ namespace OBDEZA
 				}
 				x = Vector3.Cross(y, z);
 			}
-			Quaternion q = Quaternion.LookRotation(z, y);
-			return q;
+			return Quaternion.LookRotation(z, y);
 		}
 		public static Quaternion LookAtYZ(Vector3 lookDir, Vector3 refDir)
 		{
@@ -582,8 +572,7 @@ namespace OBDEZA
 				}
 				z = Vector3.Cross(x, y);
 			}
-			Quaternion q = Quaternion.LookRotation(z, y);
-			return q;
+			return Quaternion.LookRotation(z, y);
 		}
 
 		/// <summary>
@@ -696,7 +685,7 @@ namespace ExtMethods
 		/// </summary>
 		public static V ForceGet<K, V>(this Dictionary<K, V> dict, K key, V defVal) where V: class
 		{
-			V v = (V)null;
+			V v = null;
 			if (dict.TryGetValue(key, out v)) {
 				return v;
 			}

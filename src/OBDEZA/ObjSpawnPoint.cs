@@ -26,7 +26,7 @@ namespace OBDEZA
                 {
                     m_LeftDelayTime = m_SpawnDelay;
 
-                    GameObject go = (GameObject)(GameObject.Instantiate(m_ToSpawn));
+                    GameObject go = (GameObject)GameObject.Instantiate(m_ToSpawn);
                     Misc.AddChild(m_Tr, go, true);
                 }
             }

@@ -123,8 +123,7 @@ namespace OBDEZA {
 		string _Prof2Str( UserProfile prof ) {
 			string s = Json.ToStr(prof);
 			var bytes = Encoding.UTF8.GetBytes( s );
-			string rlt = Misc.ToBase64(bytes);
-			return rlt;
+			return Misc.ToBase64(bytes);
 		}
 
 		UserProfile _Str2Prof( string es ) {
