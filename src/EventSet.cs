@@ -121,6 +121,6 @@ public class EventSet {
 	const bool		VALID_SLOT = true;
 	const bool		INVALID_SLOT = false;
 
-	bool			m_bMuted;		// when m_muted == true, the event set will stop firing events but still unsubscribing
+	bool			m_bMuted;		// when m_bMuted == true, the event set will stop firing events but still unsubscribing
 	bool			m_bEnableAutoRelease = true;
 }

@@ -269,7 +269,7 @@ namespace OBDEZA
 	{
 		public enum Q
 		{
-			CR = 0,	// checkpoint/save slot
+			CR = 0,	// coroutine tasks (FrameTask)
 			
 			/// <summary>
 			/// Q_CNT sizes the counter array, so new queues must be added above it.
